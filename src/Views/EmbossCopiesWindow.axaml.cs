@@ -1,0 +1,37 @@
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using BraillePrinterApp.ViewModels;
+
+namespace BraillePrinterApp.Views
+{
+    public partial class EmbossCopiesWindow : Window
+    {
+        public EmbossCopiesWindow()
+        {
+            InitializeComponent();
+            DataContext = new EmbossCopiesViewModel();
+        }
+
+        private void OnOkClicked(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is EmbossCopiesViewModel vm)
+            {
+                // Copy counts below one fall back to one, so the caller never receives zero
+                // copies.
+                var result = new EmbossCopiesResult
+                {
+                    StartPage = vm.StartPage,
+                    EndPage = vm.EndPage,
+                    NumberOfCopies = vm.NumberOfCopies > 0 ? vm.NumberOfCopies : 1
+                };
+                Close(result);
+            }
+        }
+
+        private void OnCancelClicked(object sender, RoutedEventArgs e)
+        {
+            // A null result tells the caller the dialog was cancelled.
+            Close(null);
+        }
+    }
+}
