@@ -1,6 +1,7 @@
 using System.IO;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Design;
+using BraillePrinterApp.Data;
 
 namespace BraillePrinterApp;
 

@@ -2,6 +2,8 @@ using System;
 using System.Reflection;
 using System.Resources;
 
+namespace BraillePrinterApp.Services.Locale;
+
 public static class LocalizedStrings
 {
     private static ResourceManager _resourceManager = new ResourceManager("BraillePrinterApp.Resources.Locale.strings",

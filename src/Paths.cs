@@ -10,7 +10,7 @@ public static class Paths
         if (OperatingSystem.IsMacOS())
         {
             folder = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
+                Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
                 "Library",
                 "Application Support",
                 "Dot"
@@ -26,7 +26,7 @@ public static class Paths
         else
         {
             folder = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
+                Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
                 ".local",
                 "share",
                 "Dot"

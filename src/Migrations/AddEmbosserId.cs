@@ -5,6 +5,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using BraillePrinterApp;
+using BraillePrinterApp.Data;
 
 #nullable disable
 

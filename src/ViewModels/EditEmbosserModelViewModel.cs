@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
+using BraillePrinterApp.Data;
 using BraillePrinterApp.Models;
 
 using Microsoft.EntityFrameworkCore;

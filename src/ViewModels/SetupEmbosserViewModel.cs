@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using BraillePrinterApp.Data;
 using BraillePrinterApp.Models;
 using BraillePrinterApp.Services.Formatter;
 using Microsoft.EntityFrameworkCore;

@@ -1,6 +1,8 @@
 using BraillePrinterApp.Models;
 using Microsoft.EntityFrameworkCore;
 
+namespace BraillePrinterApp.Data;
+
 /// <summary>
 /// Database context for embossers, paper layouts, profiles and the layouts owned by each profile.
 /// </summary>
@@ -32,12 +34,12 @@ public class AppDbContext : DbContext
             .HasForeignKey(p => p.EmbosserProfileId)
             .OnDelete(DeleteBehavior.Cascade);
             
-        // Restrict keeps a selected layout from being deleted while a profile still points at it,
+        // SetNull clears the selection when the selected layout is deleted, as the migrations do,
         // and avoids a second cascade path to the same rows.
         modelBuilder.Entity<EmbosserProfile>()
             .HasOne(p => p.SelectedProfilePaperLayout)
             .WithMany()
             .HasForeignKey(p => p.SelectedProfilePaperLayoutId)
-            .OnDelete(DeleteBehavior.Restrict);
+            .OnDelete(DeleteBehavior.SetNull);
     }
 }
