@@ -13,12 +13,19 @@ public class AppSettings : INotifyPropertyChanged
     private int _grade = 1;
     private string _fontFamily = "SimBraille";
     private string _language = "System";
+    private string _textFontFamily = "Arial";
+    private int _textFontSize = 16;
 
     public int Grade { get => _grade; set => Set(ref _grade, value); }
 
     public string FontFamily { get => _fontFamily; set => Set(ref _fontFamily, value); }
 
     public string Language { get => _language; set => Set(ref _language, value); }
+
+    // The editors' text pane font, chosen in the Fonts dialog.
+    public string TextFontFamily { get => _textFontFamily; set => Set(ref _textFontFamily, value); }
+
+    public int TextFontSize { get => _textFontSize; set => Set(ref _textFontSize, value); }
 
     // The settings dialog's choices, put into Grade and FontFamily by SettingsViewModel.ApplyChanges.
     [JsonIgnore]

@@ -211,7 +211,7 @@ public partial class BrailleToTextViewModel : ObservableObject
             // Both the profile and its paper layout re-raise SelectedEmbosserProfile so bindings
             // that show layout details refresh too.
             if (e.PropertyName == nameof(SetupEmbosserViewModel.SelectedProfile) ||
-                e.PropertyName == nameof(SetupEmbosserViewModel.SelectedProfilePaperLayout))
+                e.PropertyName == nameof(Models.EmbosserProfile.SelectedProfilePaperLayout))
             {
                 OnPropertyChanged(nameof(SelectedEmbosserProfile));
             }

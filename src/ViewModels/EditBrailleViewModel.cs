@@ -1,7 +1,6 @@
 using Avalonia.Media;
 using BraillePrinterApp.Models;
 using BraillePrinterApp.Services.Translate.BrailleToText;
-using BraillePrinterApp.Services.Translate.TextToBraille;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 
