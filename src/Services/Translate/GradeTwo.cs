@@ -63,6 +63,12 @@ namespace BraillePrinterApp.Services.Translate
                 }
 
 
+                else if (language == "ar" && UtilsAr.HandleShadda(input, index, out string arabicLetter))
+                {
+                    result.Append(arabicLetter);
+                    index += 2;
+                }
+
                 // Handle punctuation spacing
                 else if (Utils.IsPunctuation(input[index]))
                 {

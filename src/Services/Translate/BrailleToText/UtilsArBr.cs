@@ -59,8 +59,8 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                     {
                         var mapped = ArabicMapBr2[abbr];
                         
-                        // Check adjacency rule: if mapping length >= 3 AND abbreviation is connected
-                        if (mapped.Length >= 3 && UtilsBr.IsConnectedToOtherWord(input, index, abbr.Length))
+                        // Check adjacency rule: if mapping length >= 3 (كان aside, as on the text side) AND abbreviation is connected
+                        if (mapped.Length >= 3 && mapped != "كان" && UtilsBr.IsConnectedToOtherWord(input, index, abbr.Length))
                         {
                             // This requires ⠤ prefix, but we don't have it - no abbreviation here
                             if (index == 0 || input[index - 1] != '⠤')

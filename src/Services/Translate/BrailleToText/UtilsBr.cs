@@ -76,6 +76,15 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
 
             char currentChar = input[index];
 
+            // In Arabic ⠠ is the shadda, written before its letter: give the letter, then the shadda
+            if (language == "ar" && currentChar == '⠠')
+            {
+                index++;
+                ProcessSingleCharacter(input, ref index, brailleToTextMap, result, language, ref capitalizeNext);
+                result.Append(brailleToTextMap["⠠"]);
+                return;
+            }
+
             // Handle capital indicator
             if (currentChar == '⠠')
             {
