@@ -16,6 +16,8 @@ namespace BraillePrinterApp.Views
         private readonly AvaloniaEdit.TextEditor _editor;
         private bool _suppressCaretRestore = false;
 
+        public BrailleFindWindow() { InitializeComponent(); }
+
         /// <summary>
         /// Constructor with editor argument
         /// </summary>

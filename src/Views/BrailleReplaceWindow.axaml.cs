@@ -28,6 +28,8 @@ public partial class BrailleReplaceWindow : Window
     private bool _suppressCaretRestore = false;
     private int _lastCaretIndex = -1;
 
+    public BrailleReplaceWindow() { InitializeComponent(); }
+
     public BrailleReplaceWindow(TextEditor editor, SettingsViewModel appSettings)
     {
         InitializeComponent();

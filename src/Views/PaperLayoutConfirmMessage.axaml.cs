@@ -1,9 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
-using BraillePrinterApp.ViewModels.Print;
-using BraillePrinterApp.Views.Print;
 using System.Threading.Tasks;
-using BraillePrinterApp.EntityForMessageBox;
 using BraillePrinterApp.Services.Locale;
 using Avalonia.Markup.Xaml;
 using BraillePrinterApp.ViewModels;

@@ -12,6 +12,8 @@ public partial class QuranSearchTashkeelWindow : Window
     private readonly QuranSearchViewModel _viewModel;
     private readonly TextEditor? _inputEditor;
 
+    public QuranSearchTashkeelWindow() : this(null) { }
+
     /// <summary>
     /// The view model comes from the app's service container. GetRequiredService throws if
     /// QuranSearchViewModel is not registered.

@@ -16,6 +16,8 @@ namespace BraillePrinterApp.Views
 
         private readonly TextEditor _editor;
 
+        public TextFindWindow() { InitializeComponent(); }
+
         public TextFindWindow(TextEditor editor, SettingsViewModel appSettings)
         {
             InitializeComponent();
