@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
 using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Input;
@@ -11,19 +12,17 @@ using Avalonia.Themes.Fluent;
 using Avalonia.Threading;
 using AvaloniaEdit;
 using AvaloniaEdit.Document;
-using BraillePrinterApp.Configuration;
 using BraillePrinterApp.Controls;
 using BraillePrinterApp.Converters;
 using BraillePrinterApp.Helpers;
 using BraillePrinterApp.Models;
 using BraillePrinterApp.Services;
+using BraillePrinterApp.Services.Locale;
 using System;
 using System.IO;
 using System.Net.Http;
 using System.Net.Mail;
 using System.Text.Json;
-using BraillePrinterApp.Views.FilesType;
-using static BraillePrinterApp.Helpers.BrailleNumberHelper;
 
 namespace BraillePrinterApp.Views
 {
@@ -32,7 +31,7 @@ namespace BraillePrinterApp.Views
         /// <summary>
         /// Data context property that enables or disables the editing commands and toolbar entries.
         /// </summary>
-        private const string EnabledPath = "IsEditingEnabled";
+        private const string EnabledPath = "IsFileLoaded";
 
         private Menu MainMenu = null!;
         private MenuItem Emboss = null!;
@@ -41,16 +40,16 @@ namespace BraillePrinterApp.Views
         private TextBlock StatusText = null!;
         private TextEditor TextOutputTextBlock = null!;
 
-        private LocalizationConverter _locConverter = null!;
+        private LocalizedStringConverter _locConverter = null!;
 
         private void InitializeComponent()
         {
             var nameScope = new NameScope();
 
-            _locConverter = new LocalizationConverter();
+            _locConverter = new LocalizedStringConverter();
             var combineTitleConverter = new CombineTitleConverter();
             Resources.Add("Loc", _locConverter);
-            Resources.Add("BrailleFormatter", new BrailleFormatterConverter());
+            Resources.Add("BrailleFormatter", new BrailleLayoutFormatterConverter());
             Resources.Add("CombineTitleConverter", combineTitleConverter);
 
             Width = 1000;
@@ -66,7 +65,7 @@ namespace BraillePrinterApp.Views
                 Bindings =
                 {
                     LocalizedText("BrailleToText"),
-                    new Binding("FileName")
+                    new Binding("OpenedFileName")
                 }
             });
 
@@ -206,14 +205,14 @@ namespace BraillePrinterApp.Views
             BrailleOutputTextBlock = new TextEditor { Name = "BrailleOutputTextBlock" };
             nameScope.Register("BrailleOutputTextBlock", BrailleOutputTextBlock);
             Grid.SetRow(BrailleOutputTextBlock, 1);
-            BrailleOutputTextBlock.Bind(BrailleEditorHelper.BoundTextProperty, new Binding("BrailleText")
+            BrailleOutputTextBlock.Bind(BrailleEditorHelper.BoundTextProperty, new Binding("BrailleInput")
             {
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             });
             BrailleEditorHelper.SetEnableHardWrapping(BrailleOutputTextBlock, true);
             BrailleOutputTextBlock.FontSize = 24;
-            BrailleOutputTextBlock.Bind(TemplatedControl.FontFamilyProperty, new Binding("FontSettings.BrailleFontFamily"));
+            BrailleOutputTextBlock.Bind(TemplatedControl.FontFamilyProperty, new Binding("AppSettingsViewModel.BrailleFontFamily"));
             BrailleOutputTextBlock.WordWrap = true;
             BrailleOutputTextBlock.BorderThickness = new Thickness(0);
             BrailleOutputTextBlock.Background = new ImmutableSolidColorBrush(0xFFFFFFFFu);
@@ -266,12 +265,12 @@ namespace BraillePrinterApp.Views
             TextOutputTextBlock = new TextEditor { Name = "TextOutputTextBlock" };
             nameScope.Register("TextOutputTextBlock", TextOutputTextBlock);
             Grid.SetRow(TextOutputTextBlock, 1);
-            TextOutputTextBlock.Bind(TemplatedControl.FontSizeProperty, new Binding("FontSettings.TextFontSize"));
+            TextOutputTextBlock.Bind(TemplatedControl.FontSizeProperty, new Binding("AppSettingsViewModel.TextFontSize"));
             TextOutputTextBlock.IsReadOnly = true;
-            TextOutputTextBlock.Bind(TemplatedControl.FontFamilyProperty, new Binding("FontSettings.TextFontFamily"));
+            TextOutputTextBlock.Bind(TemplatedControl.FontFamilyProperty, new Binding("AppSettingsViewModel.TextFontFamily"));
             TextOutputTextBlock.WordWrap = true;
             TextOutputTextBlock.Background = new ImmutableSolidColorBrush(0xFFFFFFFFu);
-            TextOutputTextBlock.Bind(TextEditorHelper.BoundTextProperty, new Binding("ConvertedText")
+            TextOutputTextBlock.Bind(TextEditorHelper.BoundTextProperty, new Binding("OutputText")
             {
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged

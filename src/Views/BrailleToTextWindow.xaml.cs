@@ -519,17 +519,17 @@ namespace BraillePrinterApp.Views
             // layout, and leaves formatting to the print service.
             await PrintService.ExportBrfAndPrintAsync(
                 this,
-                AsciiBrfData: _viewModel.BrailleInput ?? "",
-                profilePaperLayout: profilePaperLayout,
-                duplexMode: profile.DuplexMode.GetValueOrDefault(),
+                brailleContent: _viewModel.BrailleInput ?? "",
+                layout: profilePaperLayout,
+                isDoubleSided: profile.DuplexMode.GetValueOrDefault(),
                 pageNumberingMode: _viewModel.PageNumberingViewModel.PageNumberingMode,
                 numberOfCopies: numberOfCopies,
                 outputOption: (int)profile.OutputOption!,
-                profileType: profile.Type,
+                embosserType: profile.Type,
                 startPage: startPage,
                 endPage: endPage,
                 fileName: profile.OutputFileName,
-                printer: profile.PrinterNameOrIp,
+                printerName: profile.PrinterNameOrIp,
                 header: _viewModel.HeaderViewModel.BrailleHeaderOutput,
                 footer: _viewModel.FooterViewModel.BrailleFooterOutput
             );

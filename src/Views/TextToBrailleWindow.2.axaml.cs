@@ -15,13 +15,16 @@ using Avalonia.Styling;
 using BraillePrinterApp.Controls;
 using BraillePrinterApp.Converters;
 using BraillePrinterApp.Helpers;
+using BraillePrinterApp.Services.Locale;
 
 namespace BraillePrinterApp.Views;
 
 public partial class TextToBrailleWindow : Window
 {
-    private const string EditorEnabledPath = "IsEditorEnabled";
-    private const string BrailleKeyModePath = "IsBrailleKeyMode";
+    private const string EditorEnabledPath = "IsFileLoaded";
+    private const string BrailleKeyModePath = "IsEditBrailleOutputEnabled";
+
+    private AccessibleTextEditor InputEditor = null!;
 
     /// <summary>
     /// Named controls are registered in one scope that is attached to the window and completed only
@@ -31,8 +34,8 @@ public partial class TextToBrailleWindow : Window
     {
         var nameScope = new NameScope();
 
-        var loc = new LocalizationConverter();
-        var brailleFormatter = new BrailleFormatterConverter();
+        var loc = new LocalizedStringConverter();
+        var brailleFormatter = new BrailleLayoutFormatterConverter();
         var combineTitleConverter = new CombineTitleConverter();
         Resources["Loc"] = loc;
         Resources["BrailleFormatter"] = brailleFormatter;
@@ -48,7 +51,7 @@ public partial class TextToBrailleWindow : Window
         // Dynamic title: localized caption combined with the current file name
         var titleBinding = new MultiBinding { Converter = combineTitleConverter };
         titleBinding.Bindings.Add(LocBinding(loc, "TextToBraille"));
-        titleBinding.Bindings.Add(new Binding("CurrentFileName"));
+        titleBinding.Bindings.Add(new Binding("OpenedFileName"));
         this.Bind(TitleProperty, titleBinding);
 
         var root = new DockPanel { LastChildFill = true };
@@ -170,9 +173,10 @@ public partial class TextToBrailleWindow : Window
             MinHeight = 100
         };
         nameScope.Register("InputEditor", inputEditor);
+        InputEditor = inputEditor;
         Grid.SetRow(inputEditor, 0);
-        inputEditor.Bind(TemplatedControl.FontSizeProperty, new Binding("FontSettings.TextFontSize"));
-        inputEditor.Bind(TemplatedControl.FontFamilyProperty, new Binding("FontSettings.TextFontFamily"));
+        inputEditor.Bind(TemplatedControl.FontSizeProperty, new Binding("AppSettingsViewModel.TextFontSize"));
+        inputEditor.Bind(TemplatedControl.FontFamilyProperty, new Binding("AppSettingsViewModel.TextFontFamily"));
         inputEditor.Bind(AvaloniaEdit.TextEditor.IsReadOnlyProperty, new Binding(BrailleKeyModePath));
         TextEditorHelper.SetEnableAccessibility(inputEditor, true);
         inputEditor.Bind(TextEditorHelper.BoundTextProperty, new Binding("InputText") { Mode = BindingMode.TwoWay });
@@ -238,14 +242,14 @@ public partial class TextToBrailleWindow : Window
             HorizontalAlignment = HorizontalAlignment.Left
         };
         nameScope.Register("BrailleOutputTextBlock", brailleOutput);
-        brailleOutput.Bind(TextBlock.FontFamilyProperty, new Binding("FontSettings.BrailleFontFamily"));
+        brailleOutput.Bind(TextBlock.FontFamilyProperty, new Binding("AppSettingsViewModel.BrailleFontFamily"));
         brailleOutput.Bind(InputElement.IsEnabledProperty, new Binding(EditorEnabledPath));
         var brailleTextBinding = new MultiBinding { Converter = brailleFormatter };
         brailleTextBinding.Bindings.Add(new Binding("BrailleOutput"));
-        brailleTextBinding.Bindings.Add(new Binding("CellsPerLine"));
-        brailleTextBinding.Bindings.Add(new Binding("LinesPerPage"));
-        brailleTextBinding.Bindings.Add(new Binding("HeaderText"));
-        brailleTextBinding.Bindings.Add(new Binding("FooterText"));
+        brailleTextBinding.Bindings.Add(new Binding("SelectedEmbosserProfile"));
+        brailleTextBinding.Bindings.Add(new Binding("PageNumberingViewModel"));
+        brailleTextBinding.Bindings.Add(new Binding("HeaderViewModel"));
+        brailleTextBinding.Bindings.Add(new Binding("FooterViewModel"));
         brailleOutput.Bind(TextBlock.TextProperty, brailleTextBinding);
         outputStack.Children.Add(brailleOutput);
 

@@ -1,7 +1,6 @@
 using Avalonia;
 using Avalonia.Data.Converters;
 using Avalonia.Markup.Xaml;
-using BraillePrinterApp.Models.Config;
 using System;
 using System.Globalization;
 using System.Runtime;

@@ -1,0 +1,29 @@
+using Avalonia;
+using Avalonia.Headless;
+
+[assembly: AvaloniaTestApplication(typeof(BraillePrinterApp.Tests.TestApp))]
+// The tests share the interface culture, the settings folder and the headless UI thread.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BraillePrinterApp.Tests;
+
+// Runs the [AvaloniaFact] tests on a headless UI thread.
+public static class TestApp
+{
+    public static AppBuilder BuildAvaloniaApp()
+    {
+        // The program's settings and database go to a home folder of the test run's own.
+        Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+        return AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+    }
+
+    /// <summary>
+    /// Lets the UI thread run while waiting, up to five seconds, for the condition.
+    /// </summary>
+    public static async Task WaitFor(Func<bool> condition)
+    {
+        for (int i = 0; i < 100 && !condition(); i++)
+            await Task.Delay(50);
+        Assert.True(condition());
+    }
+}

@@ -1,0 +1,76 @@
+using Avalonia.Headless.XUnit;
+using BraillePrinterApp.Data;
+using BraillePrinterApp.ViewModels;
+using Microsoft.EntityFrameworkCore;
+
+namespace BraillePrinterApp.Tests;
+
+public class ViewModelTests
+{
+    private static SetupEmbosserViewModel NewSetupEmbosser()
+    {
+        var file = Path.Combine(Path.GetTempPath(), $"braille-{Guid.NewGuid():N}.db");
+        var db = new AppDbContext(new DbContextOptionsBuilder<AppDbContext>().UseSqlite($"Data Source={file}").Options);
+        db.Database.Migrate();
+        return new SetupEmbosserViewModel(db);
+    }
+
+    private static LanguageSelectionViewModel English(SettingsViewModel settings) =>
+        new(settings) { SelectedLanguage = "English", SelectedType = "Text" };
+
+    [AvaloniaFact]
+    public async Task TextEditorShowsBrailleAndFollowsGradeChange()
+    {
+        var settings = new SettingsViewModel(new Models.AppSettings());
+        var vm = new TextToBrailleWindowViewModel(English(settings), settings, NewSetupEmbosser(),
+            ViewModelBase.HeaderViewModel, ViewModelBase.FooterViewModel, new PageNumberingViewModel());
+        var outputs = new List<string>();
+        vm.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(vm.BrailleOutput)) outputs.Add(vm.BrailleOutput); };
+
+        foreach (var text in new[] { "a", "ab", "the" })
+            vm.InputText = text;
+        await TestApp.WaitFor(() => outputs.Count > 0);
+        await Task.Delay(700);
+        Assert.Equal(new[] { "⠞⠓⠑" }, outputs);
+
+        settings.AppSettings.BrailleGradeMode = "Grade2";
+        settings.ApplyChanges();
+        await TestApp.WaitFor(() => vm.BrailleOutput == "⠮");
+        Assert.Equal(2, settings.AppSettings.Grade);
+    }
+
+    [AvaloniaFact]
+    public async Task BrailleEditorShowsText()
+    {
+        var settings = new SettingsViewModel(new Models.AppSettings());
+        var vm = new BrailleToTextViewModel(English(settings), settings, NewSetupEmbosser(),
+            ViewModelBase.HeaderViewModel, ViewModelBase.FooterViewModel, new PageNumberingViewModel());
+
+        vm.BrailleInput = "⠓⠑⠇⠇⠕";
+
+        await TestApp.WaitFor(() => vm.OutputText == "hello");
+    }
+
+    [Fact]
+    public void QuranSearchFindsVersesWithAndWithoutTashkeel()
+    {
+        var vm = new QuranSearchViewModel();
+        List<string> Find(string text, string mode)
+        {
+            vm.SetSearchModeCommand.Execute(mode);
+            vm.SearchText = text;
+            vm.SearchCommand.Execute(null);
+            return vm.SearchResults.Select(r => $"{r.SuraNumber}:{r.AyaNumber}").ToList();
+        }
+
+        Assert.Equal(new[] { "1:1", "1:3" }, Find("الرحمن", "partial"));
+        Assert.Equal(new[] { "1:1", "1:3" }, Find("الرَّحْمَٰنِ", "whole"));
+        Assert.Equal(new[] { "114:1", "114:2", "114:3", "114:5" }, Find("الناس", "whole"));
+        Assert.Equal(new[] { "114:1", "114:2", "114:3", "114:5", "114:6" }, Find("الناس", "partial"));
+        Assert.Empty(Find("  ", "partial"));
+
+        vm.InsertAyaCommand.Execute("قُلْ هُوَ اللَّهُ أَحَدٌ");
+        vm.InsertAyaCommand.Execute("اللَّهُ الصَّمَدُ");
+        Assert.Equal("قُلْ هُوَ اللَّهُ أَحَدٌ اللَّهُ الصَّمَدُ", vm.EditorContent);
+    }
+}
