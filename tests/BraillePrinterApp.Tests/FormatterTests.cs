@@ -9,7 +9,7 @@ public class FormatterTests
     public void BrfDocumentIsPagedWithHeaderFooterAndNumbers()
     {
         var layout = new ProfilePaperLayout { CharsPerLine = 10, LinesPerPage = 6, TopMarginInLines = 1, BindingMarginChars = 2 };
-        var text = string.Join(" ", Enumerable.Repeat("ABCD EF", 8)) + "\r\nLASTLINEISLONGER";
+        var text = string.Join(" ", Enumerable.Repeat("ABCD EF", 8)) + "\r\nLASTLINEIS";
 
         var pages = BrailleDocumentFormatter.FormatAsciiBrfDocument(text, layout, 2, "HEAD", "FOOT").Split('\f');
 
@@ -26,7 +26,7 @@ public class FormatterTests
         }
         Assert.Equal(new[] { "  ABCD EF", "  ABCD EF" }, pages[0].Split('\n')[2..4]);
         Assert.Equal("  LASTLINEIS", pages[4].Split('\n')[2]);
-        Assert.Equal("  LONGER", pages[4].Split('\n')[3]);
+        Assert.Equal("", pages[4].Split('\n')[3]);
     }
 
     [Fact]

@@ -92,6 +92,9 @@ namespace BraillePrinterApp.Services.Formatter
                 if (hasHeader)
                     page.Add(Center(header!, layout.CharsPerLine));
                 page.AddRange(lines.Skip(start).Take(bodyLines));
+                // A short last page still has its footer and bottom number on the page's last lines.
+                if (hasFooter || pageNumberingMode == 2)
+                    page.AddRange(Enumerable.Repeat(string.Empty, Math.Max(0, start + bodyLines - lines.Count)));
                 if (hasFooter)
                     page.Add(Center(footer!, layout.CharsPerLine));
                 if (pageNumberingMode == 2)
