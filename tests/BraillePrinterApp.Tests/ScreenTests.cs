@@ -42,6 +42,25 @@ public class ScreenTests
         return Opened.OfType<T>().Last();
     }
 
+    internal static void ClickButton(Window window, string key) =>
+        window.GetLogicalDescendants().OfType<Button>().First(b => Equals(b.Content, LocalizedStrings.Get(key)))
+            .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+    /// <summary>
+    /// Opens an editor as a user does: File > New File, the document's language and type, OK.
+    /// </summary>
+    internal static async Task<T> OpenEditor<T>(string language, string type) where T : Window
+    {
+        var dialog = await Click<LanguageSelectionWindow>(OpenMainWindow(), "NewFile");
+        var choice = (LanguageSelectionViewModel)dialog.DataContext!;
+        choice.SelectedLanguage = language;
+        choice.SelectedType = type;
+        Opened.Clear();
+        ClickButton(dialog, "OkButton");
+        await TestApp.WaitFor(() => Opened.OfType<T>().Any());
+        return Opened.OfType<T>().Last();
+    }
+
     [AvaloniaTheory]
     [InlineData("English", "File", "Settings")]
     [InlineData("Arabic", "ملف", "الإعدادات")]
@@ -60,15 +79,10 @@ public class ScreenTests
     [InlineData("Braille", typeof(BrailleToTextWindow))]
     public async Task NewFileOpensTheEditorOfTheChosenType(string type, Type editor)
     {
-        var window = OpenMainWindow();
-        var dialog = await Click<LanguageSelectionWindow>(window, "NewFile");
-        ((LanguageSelectionViewModel)dialog.DataContext!).SelectedType = type;
-        dialog.GetLogicalDescendants().OfType<Button>().First(b => Equals(b.Content, LocalizedStrings.Get("OkButton")))
-            .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+        var window = await OpenEditor<Window>("English", type);
 
-        await TestApp.WaitFor(() => Opened.Any(editor.IsInstanceOfType));
-        Opened.Last().Close();
-        window.Hide();
+        Assert.IsType(editor, window);
+        window.Close();
     }
 
     [AvaloniaFact]

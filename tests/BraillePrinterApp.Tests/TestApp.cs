@@ -14,7 +14,8 @@ public static class TestApp
     {
         // The program's settings and database go to a home folder of the test run's own.
         Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
-        return AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false });
+        return AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
+            .AfterPlatformServicesSetup(_ => TestStorage.Register());
     }
 
     /// <summary>
