@@ -41,11 +41,8 @@ public class PersistenceTests
     [Fact]
     public void SettingsAreSavedAndReloaded()
     {
-        var home = Directory.CreateTempSubdirectory().FullName;
-        Environment.SetEnvironmentVariable("HOME", home);
-
+        var current = SettingsService.Current;
         var settings = SettingsService.Load();
-        Assert.Equal(1, settings.Grade);
         settings.Grade = 2;
         settings.Language = "Arabic";
         SettingsService.Save(settings);
@@ -53,6 +50,7 @@ public class PersistenceTests
         var reloaded = SettingsService.Load();
         Assert.Equal(2, reloaded.Grade);
         Assert.Equal("Arabic", reloaded.Language);
-        Assert.StartsWith(home, Paths.GetAppDataFolder());
+        Assert.StartsWith(Environment.GetEnvironmentVariable("HOME")!, Paths.GetAppDataFolder());
+        SettingsService.Save(current);
     }
 }

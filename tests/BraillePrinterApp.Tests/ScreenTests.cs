@@ -28,8 +28,12 @@ public class ScreenTests
         return window;
     }
 
+    /// <summary>
+    /// The menu or toolbar entry whose caption is the key's text.
+    /// </summary>
     internal static MenuItem MenuEntry(Control window, string key) =>
-        window.GetLogicalDescendants().OfType<MenuItem>().First(m => Equals(m.Header, LocalizedStrings.Get(key)));
+        window.GetLogicalDescendants().OfType<MenuItem>().First(m => (m.Header is Panel toolbarCaption
+            ? toolbarCaption.Children.OfType<TextBlock>().LastOrDefault()?.Text : m.Header) as string == LocalizedStrings.Get(key));
 
     /// <summary>
     /// Clicks the entry and gives back the window it opened.
@@ -47,6 +51,17 @@ public class ScreenTests
             .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
 
     /// <summary>
+    /// Clicks the dialog's button and gives back the window that the click opened.
+    /// </summary>
+    internal static async Task<T> ClickButtonAndWait<T>(Window dialog, string key) where T : Window
+    {
+        Opened.Clear();
+        ClickButton(dialog, key);
+        await TestApp.WaitFor(() => Opened.OfType<T>().Any());
+        return Opened.OfType<T>().Last();
+    }
+
+    /// <summary>
     /// Opens an editor as a user does: File > New File, the document's language and type, OK.
     /// </summary>
     internal static async Task<T> OpenEditor<T>(string language, string type) where T : Window
@@ -55,10 +70,7 @@ public class ScreenTests
         var choice = (LanguageSelectionViewModel)dialog.DataContext!;
         choice.SelectedLanguage = language;
         choice.SelectedType = type;
-        Opened.Clear();
-        ClickButton(dialog, "OkButton");
-        await TestApp.WaitFor(() => Opened.OfType<T>().Any());
-        return Opened.OfType<T>().Last();
+        return await ClickButtonAndWait<T>(dialog, "OkButton");
     }
 
     [AvaloniaTheory]

@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Headless;
 
@@ -10,10 +11,13 @@ namespace BraillePrinterApp.Tests;
 // Runs the [AvaloniaFact] tests on a headless UI thread.
 public static class TestApp
 {
+    // The program's settings and database go to a home folder of the test run's own.
+    [ModuleInitializer]
+    internal static void UseOwnHomeFolder() =>
+        Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+
     public static AppBuilder BuildAvaloniaApp()
     {
-        // The program's settings and database go to a home folder of the test run's own.
-        Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
         return AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
             .AfterPlatformServicesSetup(_ => TestStorage.Register());
     }

@@ -77,4 +77,131 @@ public class TextEditorTests
         dialog.Close();
         window.Close();
     }
+
+    [AvaloniaFact]
+    public async Task GradeAndFontsChangeThePanesAndAreKept()
+    {
+        var (window, vm, input, braille) = await OpenTextEditor();
+        input.Text = "the child";
+        await TestApp.WaitFor(() => vm.BrailleOutput == "⠞⠓⠑ ⠉⠓⠊⠇⠙");
+
+        var settings = await ScreenTests.Click<SettingsWindow>(window, "BrailleOutput");
+        ((SettingsViewModel)settings.DataContext!).AppSettings.BrailleGradeMode = "Grade2";
+        ScreenTests.ClickButton(settings, "SaveSetting");
+        await TestApp.WaitFor(() => vm.BrailleOutput == "⠮ ⠡");
+
+        var fonts = await ScreenTests.Click<TextFontWindow>(window, "Fonts");
+        ((SettingsViewModel)fonts.DataContext!).SelectedFontSize = 28;
+        ScreenTests.ClickButton(fonts, "SaveButton");
+        Assert.Equal(28, input.FontSize);
+
+        var saved = SettingsService.Load();
+        Assert.Equal((2, 28), (saved.Grade, saved.TextFontSize));
+        vm.AppSettingsViewModel.AppSettings.BrailleGradeMode = "Grade1";
+        vm.AppSettingsViewModel.ApplyChanges();
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task OpenedTextFileShowsItsNameAndSavesAsText()
+    {
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        TestStorage.NextFile = Path.Combine(folder, "letter.txt");
+        File.WriteAllText(TestStorage.NextFile, "dear friend");
+        var setup = await ScreenTests.Click<OpenFileSetupWindow>(ScreenTests.OpenMainWindow(), "OpenFile");
+        ((OpenFileSetupViewModel)setup.DataContext!).SelectedLanguage = "English";
+        var window = await ScreenTests.ClickButtonAndWait<TextToBrailleWindow>(setup, "OkButton");
+        var vm = (TextToBrailleWindowViewModel)window.DataContext!;
+
+        Assert.EndsWith("letter", window.Title);
+        await TestApp.WaitFor(() => vm.BrailleOutput == "⠙⠑⠁⠗ ⠋⠗⠊⠑⠝⠙");
+
+        vm.InputText = "dear friends";
+        TestStorage.NextFile = Path.Combine(folder, "copy.txt");
+        ScreenTests.MenuEntry(window, "SaveAsTxt").RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+        await TestApp.WaitFor(() => File.Exists(TestStorage.NextFile) && File.ReadAllText(TestStorage.NextFile) == "dear friends");
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task EditMenuUndoesRedoesCutsAndPastes()
+    {
+        var (window, vm, input, _) = await OpenTextEditor();
+        input.Text = "one two";
+        void Menu(string key) => ScreenTests.MenuEntry(window, key).RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+
+        Menu("Clear");
+        Assert.Equal("", vm.InputText);
+        Menu("Undo");
+        Assert.Equal("one two", input.Text);
+        Menu("Redo");
+        Assert.Equal("", input.Text);
+        Menu("Undo");
+        Menu("SelectAll");
+        Menu("Cut");
+        Assert.Equal("", input.Text);
+        Menu("Paste");
+        await TestApp.WaitFor(() => input.Text == "one two");
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task FindHighlightsEachMatchInTurn()
+    {
+        var (window, _, input, _) = await OpenTextEditor();
+        input.Text = "ab ab ab";
+        var find = await ScreenTests.Click<TextFindWindow>(window, "Find");
+        find.FindControl<TextBox>("SearchTextBox")!.Text = "ab";
+
+        var carets = new List<int>();
+        for (int i = 0; i < 4; i++)
+        {
+            ScreenTests.ClickButton(find, "FindNext");
+            carets.Add(input.CaretOffset);
+        }
+        Assert.Equal(new[] { 0, 3, 6, 0 }, carets);
+        Assert.Single(input.TextArea.TextView.LineTransformers.OfType<SearchResultHighlighter>());
+        find.Close();
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task EditBrailleWritesTheEditedBrailleAndItsTranslationBack()
+    {
+        var (window, vm, input, _) = await OpenTextEditor();
+        input.Text = "ab";
+        await TestApp.WaitFor(() => vm.BrailleOutput == "⠁⠃");
+        vm.IsEditBrailleOutputEnabled = true;
+
+        var dialog = await ScreenTests.Click<EditBrailleWindow>(window, "EditBraille");
+        var edit = (EditBrailleViewModel)dialog.DataContext!;
+        Assert.Equal(40, edit.CharPerLine);
+        edit.BrailleOutputEdit = "⠁⠃⠉";
+        ScreenTests.ClickButton(dialog, "Preview");
+
+        await TestApp.WaitFor(() => vm.InputText == "abc");
+        Assert.Equal("⠁⠃⠉", vm.BrailleOutput);
+        window.Close();
+    }
+
+    [AvaloniaTheory]
+    [InlineData("QuranSearchNoTashkel", "الرحمن", "بسم الله الرحمن الرحيم")]
+    [InlineData("QuranSearchTashkel", "الصَّمَدُ", "اللَّهُ الصَّمَدُ")]
+    public async Task QuranSearchInsertsTheVerseAtTheCaret(string menu, string search, string verse)
+    {
+        var (window, vm, input, _) = await OpenTextEditor("Arabic");
+        input.Text = "قال: ";
+        input.CaretOffset = 5;
+        var dialog = await ScreenTests.Click<Window>(window, menu);
+        var quran = (QuranSearchViewModel)dialog.DataContext!;
+        quran.SearchText = search;
+        quran.SearchCommand.Execute(null);
+        quran.InsertAyaCommand.Execute(verse);
+        ScreenTests.ClickButton(dialog, "Insert");
+
+        Assert.Equal("قال: " + verse, input.Text);
+        await TestApp.WaitFor(() => vm.InputText == input.Text);
+        dialog.Close();
+        window.Close();
+    }
 }
