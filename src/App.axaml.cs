@@ -1,7 +1,10 @@
 using System.Diagnostics;
 using Avalonia;
+using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Markup.Xaml;
+using Avalonia.Media;
+using Avalonia.Styling;
 using BraillePrinterApp.Data;
 using BraillePrinterApp.Models;
 using BraillePrinterApp.Services;
@@ -33,6 +36,10 @@ public partial class App : Application
         var db = Services.GetRequiredService<AppDbContext>();
         db.Database.Migrate();
         EmbosserSeeder.Seed(db);
+
+        // Arabic lays every window out right to left.
+        if (ViewModelBase.LanguageSelectionViewModel.FlowDirection == FlowDirection.RightToLeft)
+            Styles.Add(new Style(x => x.Is<Window>()) { Setters = { new Setter(Visual.FlowDirectionProperty, FlowDirection.RightToLeft) } });
 
         if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
             desktop.MainWindow = new MainWindow();

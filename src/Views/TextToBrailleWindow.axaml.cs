@@ -399,6 +399,8 @@ namespace BraillePrinterApp.Views
         {
             // Only the braille header output is copied back from the returned model. A cancelled
             // dialog returns null and changes nothing.
+            // The shared header is translated in this document's language.
+            App.Services.GetRequiredService<LanguageSelectionViewModel>().SelectedLanguage = _viewModel.LanguageSelector.SelectedLanguage;
             var updatedModel = await new HeaderWindow(_viewModel.HeaderViewModel).ShowDialog<HeaderViewModel>(this);
             if (updatedModel != null)
             {
@@ -408,6 +410,8 @@ namespace BraillePrinterApp.Views
 
         private async void OnOpenFooterSettings(object? sender, RoutedEventArgs e)
         {
+            // The shared footer is translated in this document's language.
+            App.Services.GetRequiredService<LanguageSelectionViewModel>().SelectedLanguage = _viewModel.LanguageSelector.SelectedLanguage;
             var updatedModel = await new FooterWindow(_viewModel.FooterViewModel).ShowDialog<FooterViewModel>(this);
             if (updatedModel != null)
             {
@@ -553,9 +557,9 @@ namespace BraillePrinterApp.Views
 
         private void OnExit(object? sender, RoutedEventArgs e)
         {
-            // This ends the whole process immediately, including any other open editor windows.
+            // Closing the main window exits the program, after asking while editors are open.
             // Close below shuts only this window.
-            Environment.Exit(0);
+            Services.App.GetTopLevelWindow()?.Close();
         }
 
         private void OnClose(object? sender, RoutedEventArgs e)

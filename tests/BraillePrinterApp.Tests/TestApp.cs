@@ -16,11 +16,9 @@ public static class TestApp
     internal static void UseOwnHomeFolder() =>
         Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
 
-    public static AppBuilder BuildAvaloniaApp()
-    {
-        return AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
+    public static AppBuilder BuildAvaloniaApp() =>
+        AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
             .AfterPlatformServicesSetup(_ => TestStorage.Register());
-    }
 
     /// <summary>
     /// Lets the UI thread run while waiting, up to five seconds, for the condition.
