@@ -2,6 +2,9 @@ using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using AvaloniaEdit;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
 using BraillePrinterApp.Services;
 using BraillePrinterApp.ViewModels;
 using BraillePrinterApp.Views;
@@ -102,12 +105,18 @@ public class TextEditorTests
         window.Close();
     }
 
-    [AvaloniaFact]
-    public async Task OpenedTextFileShowsItsNameAndSavesAsText()
+    [AvaloniaTheory]
+    [InlineData("letter.txt")]
+    [InlineData("letter.docx")]
+    public async Task OpenedTextFileShowsItsNameAndSavesAsText(string name)
     {
         var folder = Directory.CreateTempSubdirectory().FullName;
-        TestStorage.NextFile = Path.Combine(folder, "letter.txt");
-        File.WriteAllText(TestStorage.NextFile, "dear friend");
+        TestStorage.NextFile = Path.Combine(folder, name);
+        if (name.EndsWith(".txt"))
+            File.WriteAllText(TestStorage.NextFile, "dear friend");
+        else
+            using (var word = WordprocessingDocument.Create(TestStorage.NextFile, WordprocessingDocumentType.Document))
+                word.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("dear friend")))));
         var setup = await ScreenTests.Click<OpenFileSetupWindow>(ScreenTests.OpenMainWindow(), "OpenFile");
         ((OpenFileSetupViewModel)setup.DataContext!).SelectedLanguage = "English";
         var window = await ScreenTests.ClickButtonAndWait<TextToBrailleWindow>(setup, "OkButton");
