@@ -88,10 +88,10 @@ namespace BraillePrinterApp.Services
                 if (extension == ".brf")
                 {
                     // BRF text is mapped to Unicode braille, then form feeds (page breaks) are
-                    // removed so the editor shows continuous text.
+                    // removed so the editor shows continuous text. A form feed that ends a line
+                    // itself (as the program's own BRF pages do) becomes a line break.
                     content = FormatAsciiDocument.ConvertAsciiToUnicode(content);
-                    // remove character \u000C
-                    content = content.Replace("\u000C", string.Empty);
+                    content = content.Replace("\n\u000C", "\n").Replace("\u000C", "\n");
 
                 }
 
