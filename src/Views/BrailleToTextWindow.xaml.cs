@@ -562,6 +562,8 @@ namespace BraillePrinterApp.Views
         {
             
 
+            // The shared header is translated in this document's language.
+            App.Services.GetRequiredService<LanguageSelectionViewModel>().SelectedLanguage = _viewModel.LanguageSelector.SelectedLanguage;
             var dialog = new HeaderWindow(_viewModel.HeaderViewModel);
             var result = await dialog.ShowDialog<HeaderViewModel?>(this);
 
@@ -575,6 +577,8 @@ namespace BraillePrinterApp.Views
         {
             
 
+            // The shared footer is translated in this document's language.
+            App.Services.GetRequiredService<LanguageSelectionViewModel>().SelectedLanguage = _viewModel.LanguageSelector.SelectedLanguage;
             var dialog = new FooterWindow(_viewModel.FooterViewModel);
             var result = await dialog.ShowDialog<FooterViewModel?>(this);
 
@@ -676,9 +680,8 @@ namespace BraillePrinterApp.Views
 
         private void OnExit(object sender, Avalonia.Interactivity.RoutedEventArgs e)
         {
-            // This ends the whole process, including other open editor windows, without closing
-            // them first.
-            Environment.Exit(0);
+            // Closing the main window exits the program, after asking while editors are open.
+            Services.App.GetTopLevelWindow()?.Close();
         }
 
         private void OnClose(object sender, Avalonia.Interactivity.RoutedEventArgs e)

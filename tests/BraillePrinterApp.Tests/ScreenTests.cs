@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Dialogs.Internal;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
@@ -10,7 +11,7 @@ namespace BraillePrinterApp.Tests;
 
 public class ScreenTests
 {
-    private static readonly List<Window> Opened = [];
+    internal static readonly List<Window> Opened = [];
 
     static ScreenTests()
     {
@@ -49,6 +50,20 @@ public class ScreenTests
     internal static void ClickButton(Window window, string key) =>
         window.GetLogicalDescendants().OfType<Button>().First(b => Equals(b.Content, LocalizedStrings.Get(key)))
             .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+    /// <summary>
+    /// Answers the file picker the program has opened with the file, as a user types its path.
+    /// </summary>
+    internal static async Task Pick(string file)
+    {
+        await TestApp.WaitFor(() => Opened.Any(w => w.DataContext is ManagedFileChooserViewModel));
+        var picker = (ManagedFileChooserViewModel)Opened.Last(w => w.DataContext is ManagedFileChooserViewModel).DataContext!;
+        picker.Location = picker.FileName = file;
+        if (File.Exists(file))
+            picker.EnterPressed();
+        else
+            picker.Ok();
+    }
 
     /// <summary>
     /// Clicks the dialog's button and gives back the window that the click opened.

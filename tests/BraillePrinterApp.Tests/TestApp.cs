@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using Avalonia;
+using Avalonia.Dialogs;
 using Avalonia.Headless;
 
 [assembly: AvaloniaTestApplication(typeof(BraillePrinterApp.Tests.TestApp))]
@@ -16,9 +17,11 @@ public static class TestApp
     internal static void UseOwnHomeFolder() =>
         Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
 
+    // The program's file pickers are Avalonia's managed dialogs, which the headless platform can
+    // show and the tests answer.
     public static AppBuilder BuildAvaloniaApp() =>
         AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
-            .AfterPlatformServicesSetup(_ => TestStorage.Register());
+            .UseManagedSystemDialogs();
 
     /// <summary>
     /// Lets the UI thread run while waiting, up to five seconds, for the condition.

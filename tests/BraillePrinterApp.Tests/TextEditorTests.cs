@@ -40,10 +40,12 @@ public class TextEditorTests
         input.Document.Insert(0, string.Join("\n", Enumerable.Repeat("abc", 30)));
         await TestApp.WaitFor(() => vm.BrailleOutput.Length > 100);
 
-        TestStorage.NextFile = Path.Combine(Directory.CreateTempSubdirectory().FullName, "out.brf");
-        (await ScreenTests.Click<SuccessMessage>(window, "ExportAsBrf")).Close();
+        var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "out.brf");
+        ScreenTests.MenuEntry(window, "ExportAsBrf").RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+        await ScreenTests.Pick(file);
+        await TestApp.WaitFor(() => ScreenTests.Opened.OfType<SuccessMessage>().Any());
 
-        var pages = File.ReadAllText(TestStorage.NextFile).Split('\f');
+        var pages = File.ReadAllText(file).Split('\f');
         Assert.Equal(2, pages.Length);
         Assert.Equal(28, pages[0].Split('\n').Length);
         Assert.Equal("ABC", pages[1].Split('\n')[0]);
@@ -111,13 +113,16 @@ public class TextEditorTests
     public async Task OpenedTextFileShowsItsNameAndSavesAsText(string name)
     {
         var folder = Directory.CreateTempSubdirectory().FullName;
-        TestStorage.NextFile = Path.Combine(folder, name);
+        var file = Path.Combine(folder, name);
         if (name.EndsWith(".txt"))
-            File.WriteAllText(TestStorage.NextFile, "dear friend");
+            File.WriteAllText(file, "dear friend");
         else
-            using (var word = WordprocessingDocument.Create(TestStorage.NextFile, WordprocessingDocumentType.Document))
+            using (var word = WordprocessingDocument.Create(file, WordprocessingDocumentType.Document))
                 word.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("dear friend")))));
-        var setup = await ScreenTests.Click<OpenFileSetupWindow>(ScreenTests.OpenMainWindow(), "OpenFile");
+        ScreenTests.MenuEntry(ScreenTests.OpenMainWindow(), "OpenFile").RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+        await ScreenTests.Pick(file);
+        await TestApp.WaitFor(() => ScreenTests.Opened.OfType<OpenFileSetupWindow>().Any());
+        var setup = ScreenTests.Opened.OfType<OpenFileSetupWindow>().Single();
         ((OpenFileSetupViewModel)setup.DataContext!).SelectedLanguage = "English";
         var window = await ScreenTests.ClickButtonAndWait<TextToBrailleWindow>(setup, "OkButton");
         var vm = (TextToBrailleWindowViewModel)window.DataContext!;
@@ -126,9 +131,9 @@ public class TextEditorTests
         await TestApp.WaitFor(() => vm.BrailleOutput == "⠙⠑⠁⠗ ⠋⠗⠊⠑⠝⠙");
 
         vm.InputText = "dear friends";
-        TestStorage.NextFile = Path.Combine(folder, "copy.txt");
         ScreenTests.MenuEntry(window, "SaveAsTxt").RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
-        await TestApp.WaitFor(() => File.Exists(TestStorage.NextFile) && File.ReadAllText(TestStorage.NextFile) == "dear friends");
+        await ScreenTests.Pick(Path.Combine(folder, "copy.txt"));
+        await TestApp.WaitFor(() => File.Exists(Path.Combine(folder, "copy.txt")) && File.ReadAllText(Path.Combine(folder, "copy.txt")) == "dear friends");
         window.Close();
     }
 
