@@ -57,9 +57,6 @@ public class EmbosserProfile : INotifyPropertyChanged
         set => DuplexMode = value;
     }
 
-    [NotMapped]
-    public string FontFamily => "avares://BraillePrinterApp/Assets/Fonts#SimBraille";
-
     public event PropertyChangedEventHandler? PropertyChanged;
 
     private void OnPropertyChanged([CallerMemberName] string? propertyName = null) =>
