@@ -151,6 +151,10 @@ namespace BraillePrinterApp.ViewModels
                     // Commit the transaction
                     await transaction.CommitAsync();
 
+                    // Read before the list changes: a list box bound to the selection clears it
+                    // when the selected item leaves the list.
+                    var wasSelected = SelectedProfile?.Id == profileId;
+
                     // Remove from available profiles
                     AvailableEmbosserProfiles.Remove(profileToRemove);
 
@@ -158,7 +162,7 @@ namespace BraillePrinterApp.ViewModels
                     _db.Entry(profileToRemove).State = EntityState.Detached;
 
                     // If this was the selected profile, update the selection
-                    if (SelectedProfile?.Id == profileId)
+                    if (wasSelected)
                     {
                         // Selection moves to the first remaining profile, or null when none
                         // remain.
