@@ -17,11 +17,11 @@ namespace BraillePrinterApp.Views
             if (DataContext is EmbossCopiesViewModel vm)
             {
                 // Copy counts below one fall back to one, so the caller never receives zero
-                // copies.
+                // copies. A range typed in and then left for All pages is not sent.
                 var result = new EmbossCopiesResult
                 {
-                    StartPage = vm.StartPage,
-                    EndPage = vm.EndPage,
+                    StartPage = vm.PrintPageRange ? vm.StartPage : null,
+                    EndPage = vm.PrintPageRange ? vm.EndPage : null,
                     NumberOfCopies = vm.NumberOfCopies > 0 ? vm.NumberOfCopies : 1
                 };
                 Close(result);
