@@ -42,12 +42,10 @@ public class EmbosserProfile : INotifyPropertyChanged
 
     public int? SelectedProfilePaperLayoutId { get; set; }
 
-    // A paper-size list bound here writes null back when its items change under it, as when the
-    // setup window shows another profile; null is not taken, so the profile keeps its layout.
     public ProfilePaperLayout? SelectedProfilePaperLayout
     {
         get => _selectedProfilePaperLayout;
-        set { if (value != null) Set(ref _selectedProfilePaperLayout, value); }
+        set => Set(ref _selectedProfilePaperLayout, value);
     }
 
     public List<ProfilePaperLayout> ProfilePaperLayouts { get; set; } = [];
