@@ -25,18 +25,18 @@ public class EmbossingTests
     private static AppDbContext Stored() => new(new DbContextOptionsBuilder<AppDbContext>()
         .UseSqlite($"Data Source={Path.Combine(Paths.GetAppDataFolder(), "app.db")}").Options);
 
-    private static async Task<T> Press<T>(Window window, string key) where T : Window
-    {
-        ScreenTests.Opened.Clear();
-        window.GetLogicalDescendants().OfType<Button>().First(b => Equals(b.Content, LocalizedStrings.Get(key)))
-            .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-        await TestApp.WaitFor(() => ScreenTests.Opened.OfType<T>().Any());
-        return ScreenTests.Opened.OfType<T>().Last();
-    }
-
     private static void Press(Window window, string key) =>
         window.GetLogicalDescendants().OfType<Button>().First(b => Equals(b.Content, LocalizedStrings.Get(key)))
             .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+
+    // Presses the button and gives back the window it opened.
+    private static async Task<T> Press<T>(Window window, string key) where T : Window
+    {
+        ScreenTests.Opened.Clear();
+        Press(window, key);
+        await TestApp.WaitFor(() => ScreenTests.Opened.OfType<T>().Any());
+        return ScreenTests.Opened.OfType<T>().Last();
+    }
 
     // Adds a profile for the model through Add in the setup window, with output to a file of its name.
     private static async Task<EmbosserProfile> AddProfile(SetupEmbosserWindow setup, string type, string name)
