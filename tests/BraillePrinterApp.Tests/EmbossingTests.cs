@@ -1,13 +1,8 @@
-using System.Reflection;
 using Avalonia.Controls;
-using Avalonia.Controls.Platform;
 using Avalonia.Headless.XUnit;
-using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
-using Avalonia.Platform.Storage;
 using BraillePrinterApp.Data;
 using BraillePrinterApp.Models;
-using BraillePrinterApp.Services.Locale;
 using BraillePrinterApp.ViewModels;
 using BraillePrinterApp.Views;
 using Microsoft.EntityFrameworkCore;
@@ -25,30 +20,17 @@ public class EmbossingTests
     private static AppDbContext Stored() => new(new DbContextOptionsBuilder<AppDbContext>()
         .UseSqlite($"Data Source={Path.Combine(Paths.GetAppDataFolder(), "app.db")}").Options);
 
-    private static void Press(Window window, string key) =>
-        window.GetLogicalDescendants().OfType<Button>().First(b => Equals(b.Content, LocalizedStrings.Get(key)))
-            .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-
-    // Presses the button and gives back the window it opened.
-    private static async Task<T> Press<T>(Window window, string key) where T : Window
-    {
-        ScreenTests.Opened.Clear();
-        Press(window, key);
-        await TestApp.WaitFor(() => ScreenTests.Opened.OfType<T>().Any());
-        return ScreenTests.Opened.OfType<T>().Last();
-    }
-
     // Adds a profile for the model through Add in the setup window, with output to a file of its name.
     private static async Task<EmbosserProfile> AddProfile(SetupEmbosserWindow setup, string type, string name)
     {
-        var add = await Press<EmbosserModelSelectionWindow>(setup, "Add");
+        var add = await ScreenTests.ClickButtonAndWait<EmbosserModelSelectionWindow>(setup, "Add");
         var vm = (EmbosserModelSelectionViewModel)add.DataContext!;
         await TestApp.WaitFor(() => vm.AvailableEmbossers.Count == 6);
         vm.SelectedEmbosser = vm.AvailableEmbossers.Single(e => e.Type == type);
         vm.EmbosserProfileName = name;
         vm.IsFileSelected = true;
         vm.OutputFileName = name;
-        Press(add, "SaveButton");
+        ScreenTests.ClickButton(add, "SaveButton");
         await TestApp.WaitFor(() => Setup.AvailableEmbosserProfiles.Any(p => p.Name == name));
         return Setup.AvailableEmbosserProfiles.Single(p => p.Name == name);
     }
@@ -91,7 +73,7 @@ public class EmbossingTests
         await AddProfile(setup, "Index4Waves", "Kept");
         setup.FindControl<ListBox>("EmbosserProfilesListBox")!.SelectedItem = removed;
 
-        Press(setup, "Remove");
+        ScreenTests.ClickButton(setup, "Remove");
 
         await TestApp.WaitFor(() => !Setup.AvailableEmbosserProfiles.Contains(removed));
         Assert.Same(Setup.AvailableEmbosserProfiles.First(), Setup.SelectedProfile);
@@ -117,7 +99,7 @@ public class EmbossingTests
         list.SelectedItem = profile;
 
         Assert.Same(profile.SelectedProfilePaperLayout, paper.SelectedItem);
-        Press(await Press<PaperLayoutConfirmMessage>(setup, "SaveButton"), "Yes");
+        ScreenTests.ClickButton(await ScreenTests.ClickButtonAndWait<PaperLayoutConfirmMessage>(setup, "SaveButton"), "Yes");
         await TestApp.WaitFor(() => !setup.IsVisible);
         Assert.StartsWith("Letter", StoredLayout(profile).PaperSize);
         main.Hide();
@@ -132,14 +114,14 @@ public class EmbossingTests
         setup.FindControl<TextBox>("CharsPerLineBox")!.Text = "40";
         setup.FindControl<TextBox>("BindingMarginCharBox")!.Text = "2";
 
-        var confirm = await Press<PaperLayoutConfirmMessage>(setup, "SaveButton");
+        var confirm = await ScreenTests.ClickButtonAndWait<PaperLayoutConfirmMessage>(setup, "SaveButton");
         var offered = (PaperLayoutConfirmViewModel)confirm.DataContext!;
         Assert.Equal((29, 2, 28, 0), (offered.CharPerLine, offered.BindingMargin, offered.LinePerPage, offered.TopMargin));
-        Press(confirm, "No");
+        ScreenTests.ClickButton(confirm, "No");
         await TestApp.WaitFor(() => !confirm.IsVisible);
         Assert.Equal(31, StoredLayout(profile).CharsPerLine);
 
-        Press(await Press<PaperLayoutConfirmMessage>(setup, "SaveButton"), "Yes");
+        ScreenTests.ClickButton(await ScreenTests.ClickButtonAndWait<PaperLayoutConfirmMessage>(setup, "SaveButton"), "Yes");
         await TestApp.WaitFor(() => !setup.IsVisible);
         Assert.Equal((29, 2), (StoredLayout(profile).CharsPerLine, StoredLayout(profile).BindingMarginChars));
         main.Hide();
@@ -154,7 +136,7 @@ public class EmbossingTests
         setup.FindControl<TextBox>("LinesPerPageBox")!.Text = "20";
         Setup.SelectedProfile!.IsTwoSided = true;
 
-        Press(setup, "CancelButton");
+        ScreenTests.ClickButton(setup, "CancelButton");
 
         await TestApp.WaitFor(() => !setup.IsVisible);
         Assert.Equal((28, false), (Setup.SelectedProfile!.SelectedProfilePaperLayout!.LinesPerPage, Setup.SelectedProfile.IsTwoSided));
@@ -169,7 +151,7 @@ public class EmbossingTests
         var profile = await AddProfile(await OpenSetup(main), "IndexEverest", "Booklet");
         var language = await ScreenTests.Click<LanguageSelectionWindow>(main, "NewFile");
         ((LanguageSelectionViewModel)language.DataContext!).SelectedType = "Text";
-        var editor = await Press<TextToBrailleWindow>(language, "OkButton");
+        var editor = await ScreenTests.ClickButtonAndWait<TextToBrailleWindow>(language, "OkButton");
         var text = (TextToBrailleWindowViewModel)editor.DataContext!;
         text.InputText = string.Join("\n", Enumerable.Range(1, 70));
         await TestApp.WaitFor(() => text.BrailleOutput?.Length > 0);
@@ -183,44 +165,18 @@ public class EmbossingTests
         var copies = await ScreenTests.Click<EmbossCopiesWindow>(editor, "Emboss");
         var job = (EmbossCopiesViewModel)copies.DataContext!;
         (job.NumberOfCopies, job.PrintPageRange, job.StartPage, job.EndPage) = (2, true, 2, 3);
-        var folder = SavePicker.Folder = Directory.CreateTempSubdirectory().FullName;
-        try
-        {
-            Press(copies, "OkButton");
-            await TestApp.WaitFor(() => ScreenTests.Opened.OfType<SuccessMessage>().Any());
-        }
-        finally
-        {
-            SavePicker.Folder = null;
-        }
+        var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Booklet.brf");
+        ScreenTests.ClickButton(copies, "OkButton");
+        await ScreenTests.Pick(file);
+        await TestApp.WaitFor(() => ScreenTests.Opened.OfType<SuccessMessage>().Any());
 
-        // Pages of 27 numbers and the page number at the bottom (the default); the trailing line
-        // end and form feed are trimmed when the file is written.
+        // Pages of 27 lines and the page number on the last line (at the bottom, the default); the
+        // trailing line end and form feed are trimmed when the file is written.
         string Lines(int first, int last) => string.Concat(Enumerable.Range(first, last - first + 1)
             .Select(n => "#" + string.Concat(n.ToString().Select(d => "JABCDEFGHI"[d - '0'])) + "\r\n"));
-        Assert.Equal("\u001bDTM0,BI0,MC2,DP1,CH31,LP28,PN0;" + Lines(28, 54) + "#B".PadLeft(31) + "\r\n\f" + Lines(55, 70) + "#C".PadLeft(31),
-            File.ReadAllText(Path.Combine(folder, "Booklet.brf")));
+        Assert.Equal("\u001bDTM0,BI0,MC2,DP1,CH31,LP28,PN0;" + Lines(28, 54) + "#B".PadLeft(31) + "\r\n\f" + Lines(55, 70)
+            + string.Concat(Enumerable.Repeat("\r\n", 11)) + "#C".PadLeft(31), File.ReadAllText(file));
         editor.Close();
         main.Hide();
-    }
-}
-
-// The save picker the headless platform lacks: while Folder is set, windows made from then on
-// get one that answers with the suggested name in Folder.
-public class SavePicker : DispatchProxy
-{
-    internal static readonly IStorageProviderFactory Factory = Create<IStorageProviderFactory, SavePicker>();
-    internal static string? Folder;
-    private Uri? _path;
-
-    protected override object? Invoke(MethodInfo? method, object?[]? args)
-    {
-        if (method!.Name == "CreateProvider")
-            return Folder == null ? null : Create<IStorageProvider, SavePicker>();
-        if (method.Name == "get_Path")
-            return _path;
-        var file = Create<IStorageFile, SavePicker>();
-        ((SavePicker)(object)file)._path = new Uri(Path.Combine(Folder, ((FilePickerSaveOptions)args![0]!).SuggestedFileName + ".brf"));
-        return Task.FromResult<IStorageFile?>(file);
     }
 }
