@@ -12,6 +12,7 @@ public class TranslationTests
     [InlineData(1, "en", "Hello, World! I have 25 cats.", "⠠⠓⠑⠇⠇⠕⠂ ⠠⠺⠕⠗⠇⠙⠖ ⠠⠊ ⠓⠁⠧⠑ ⠼⠃⠑ ⠉⠁⠞⠎⠲", null)]
     [InlineData(1, "ar", "محمّد، لا يقرأ ٢٠ كتابا.", "⠍⠱⠠⠍⠙⠐ ⠧ ⠊⠟⠗⠌ ⠼⠃⠚ ⠅⠞⠁⠃⠁⠲", "محمّد، لا يقرأ 20 كتابا.")]
     [InlineData(2, "en", "you and the child were standing in kindness, bigger than this.", "⠽ ⠯ ⠮ ⠡ ⠶ ⠌⠯⠬ ⠔ ⠅⠔⠙⠰⠎⠂ ⠃⠊⠶⠻ ⠹⠁⠝ ⠹⠲", null)]
+    [InlineData(2, "en", "The Child and You then", "⠠⠮ ⠠⠡ ⠯ ⠠⠽ ⠮⠝", null)]
     [InlineData(2, "ar", "قد يدرسون في المكان مدّة", "⠄ ⠊⠙⠗⠎⠸ ⠖ ⠉⠍⠛ ⠍⠠⠙⠡", null)]
     public void TextTranslatesToBrailleAndBack(int grade, string language, string text, string braille, string? back)
     {

@@ -38,6 +38,8 @@ namespace BraillePrinterApp.Services.Translate
                 }
                 else if (language == "en" && UtilsEn.TryProcessEnglishAbbreviation(input, index, out string translated, out int matchLength))
                 {
+                    if (char.IsUpper(input[index]))
+                        result.Append("⠠");
                     result.Append(translated);
                     index += matchLength;
                 }

@@ -33,10 +33,8 @@ namespace BraillePrinterApp.Services.Translate
             foreach (var kv in PartWordContractions.OrderByDescending(kv => kv.Key.Length))
             {
                 string pattern = kv.Key;
-                // The pattern is matched at index without regard to case, but word.Contains is
-                // case-sensitive. So a pattern in a different case from the word can fail this
-                // check.
-                if (Match(input, index, pattern) && word.Contains(pattern))
+                // Both checks ignore case, so "The" and "Then" are contracted like "the".
+                if (Match(input, index, pattern) && word.Contains(pattern, StringComparison.OrdinalIgnoreCase))
                 {
                     value = kv.Value;
                     length = pattern.Length;

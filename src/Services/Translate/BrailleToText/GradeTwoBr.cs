@@ -37,7 +37,7 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
 
             var result = new StringBuilder();
             int index = 0;
-            // The flag persists across loop iterations until a single-letter mapping uses it.
+            // The flag persists across loop iterations until a contraction or a single letter uses it.
             bool capitalizeNext = false;                               // set when ⠠ is seen
 
             while (index < input.Length)
@@ -63,6 +63,12 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                                                             out var abbrEn,
                                                             out var abbrLenEn))
                 {
+                    // A ⠠ before the contraction capitalizes its first letter
+                    if (capitalizeNext)
+                    {
+                        abbrEn = char.ToUpper(abbrEn[0]) + abbrEn.Substring(1);
+                        capitalizeNext = false;
+                    }
                     result.Append(abbrEn);
                     index += abbrLenEn;
                     continue;

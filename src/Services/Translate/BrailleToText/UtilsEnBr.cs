@@ -81,7 +81,8 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
         {
             value = string.Empty;
             length = 0;
-            string word = UtilsBr.ExtractWordAroundIndex(input, index);
+            // The capital sign is not part of the word
+            string word = UtilsBr.ExtractWordAroundIndex(input, index).TrimStart('⠠');
             // A match counts only if index is where the surrounding word starts.
             if (WholeWord.TryGetValue(word.ToLower(), out var mapping) && input.IndexOf(word, index) == index)
             {
@@ -96,7 +97,7 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
         {
             value = string.Empty;
             length = 0;
-            string word = UtilsBr.ExtractWordAroundIndex(input, index);
+            string word = UtilsBr.ExtractWordAroundIndex(input, index).TrimStart('⠠');
             if (input.IndexOf(word, index) == index && StrongContractions.TryGetValue(word.ToLower(), out var mapping))
             {
                 value = mapping;
