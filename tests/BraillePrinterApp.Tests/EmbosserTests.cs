@@ -55,9 +55,7 @@ public class EmbosserTests
     [Fact]
     public void SeedingFillsTheSixModelsOnce()
     {
-        var file = Path.Combine(Path.GetTempPath(), $"braille-{Guid.NewGuid():N}.db");
-        using var db = new AppDbContext(new DbContextOptionsBuilder<AppDbContext>().UseSqlite($"Data Source={file}").Options);
-        db.Database.Migrate();
+        using var db = new AppDbContext(TestApp.NewDatabase());
 
         EmbosserSeeder.Seed(db);
         EmbosserSeeder.Seed(db);

@@ -17,8 +17,7 @@ public class EmbossingTests
     private static SetupEmbosserViewModel Setup => App.Services.GetRequiredService<SetupEmbosserViewModel>();
 
     // What the database file holds, read by a context of the test's own.
-    private static AppDbContext Stored() => new(new DbContextOptionsBuilder<AppDbContext>()
-        .UseSqlite($"Data Source={Path.Combine(Paths.GetAppDataFolder(), "app.db")}").Options);
+    private static AppDbContext Stored() => new(TestApp.Database(Path.Combine(Paths.GetAppDataFolder(), "app.db")));
 
     // Adds a profile for the model through Add in the setup window, with output to a file of its name.
     private static async Task<EmbosserProfile> AddProfile(SetupEmbosserWindow setup, string type, string name)

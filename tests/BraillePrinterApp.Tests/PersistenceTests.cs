@@ -10,11 +10,9 @@ public class PersistenceTests
     [Fact]
     public async Task MigratedDatabaseKeepsProfileWithItsSelectedLayout()
     {
-        var file = Path.Combine(Path.GetTempPath(), $"braille-{Guid.NewGuid():N}.db");
-        var options = new DbContextOptionsBuilder<AppDbContext>().UseSqlite($"Data Source={file}").Options;
+        var options = TestApp.NewDatabase();
         using (var db = new AppDbContext(options))
         {
-            db.Database.Migrate();
             var profile = new EmbosserProfile { Name = "Office", Type = "IndexEverest", OutputOption = OutputType.File, OutputFileName = "out" };
             db.EmbosserProfiles.Add(profile);
             await db.SaveChangesAsync();

@@ -2,6 +2,8 @@ using System.Runtime.CompilerServices;
 using Avalonia;
 using Avalonia.Dialogs;
 using Avalonia.Headless;
+using BraillePrinterApp.Data;
+using Microsoft.EntityFrameworkCore;
 
 [assembly: AvaloniaTestApplication(typeof(BraillePrinterApp.Tests.TestApp))]
 // The tests share the interface culture, the settings folder and the headless UI thread.
@@ -22,6 +24,19 @@ public static class TestApp
     public static AppBuilder BuildAvaloniaApp() =>
         AppBuilder.Configure<App>().UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
             .UseManagedSystemDialogs();
+
+    // Opens the SQLite database in the file, as the program does.
+    internal static DbContextOptions<AppDbContext> Database(string file) =>
+        new DbContextOptionsBuilder<AppDbContext>().UseSqlite($"Data Source={file}").Options;
+
+    // A migrated database in a new temporary file.
+    internal static DbContextOptions<AppDbContext> NewDatabase()
+    {
+        var options = Database(Path.Combine(Path.GetTempPath(), $"braille-{Guid.NewGuid():N}.db"));
+        using var db = new AppDbContext(options);
+        db.Database.Migrate();
+        return options;
+    }
 
     /// <summary>
     /// Lets the UI thread run while waiting, up to five seconds, for the condition.

@@ -1,19 +1,12 @@
 using Avalonia.Headless.XUnit;
 using BraillePrinterApp.Data;
 using BraillePrinterApp.ViewModels;
-using Microsoft.EntityFrameworkCore;
 
 namespace BraillePrinterApp.Tests;
 
 public class ViewModelTests
 {
-    private static SetupEmbosserViewModel NewSetupEmbosser()
-    {
-        var file = Path.Combine(Path.GetTempPath(), $"braille-{Guid.NewGuid():N}.db");
-        var db = new AppDbContext(new DbContextOptionsBuilder<AppDbContext>().UseSqlite($"Data Source={file}").Options);
-        db.Database.Migrate();
-        return new SetupEmbosserViewModel(db);
-    }
+    private static SetupEmbosserViewModel NewSetupEmbosser() => new(new AppDbContext(TestApp.NewDatabase()));
 
     private static LanguageSelectionViewModel English(SettingsViewModel settings) =>
         new(settings) { SelectedLanguage = "English", SelectedType = "Text" };
