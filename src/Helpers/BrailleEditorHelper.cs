@@ -65,6 +65,17 @@ namespace BraillePrinterApp.Helpers
                 editor.TextChanged += EditorOnTextChanged;
             });
 
+            // A bound value equal to the default raises no change above, so the handler is also
+            // attached when an editor that uses the property is loaded.
+            Control.LoadedEvent.AddClassHandler<TextEditor>((editor, _) =>
+            {
+                if (editor.IsSet(BoundTextProperty))
+                {
+                    editor.TextChanged -= EditorOnTextChanged;
+                    editor.TextChanged += EditorOnTextChanged;
+                }
+            });
+
             MaxColumnsPerLineProperty.Changed.AddClassHandler<TextEditor>((editor, e) =>
             {
                 // Either property change rebuilds the handler from scratch; a limit of zero or
@@ -146,15 +157,13 @@ namespace BraillePrinterApp.Helpers
                 for (int i = 0; i < inputText.Length; i++)
                 {
                     char c = inputText[i];
-                    // Only the first character is ever processed: HandleCharacterInput returns
-                    // true for every path once a document exists, so the loop breaks after one
-                    // pass.
+                    // Every character of the input is processed in turn, so text that arrives
+                    // several characters at once is inserted whole.
                     if (HandleCharacterInput(editor, c, limit, hardWrap))
                     {
                         // Marking the event handled stops AvaloniaEdit from inserting the text a
                         // second time, since it was already inserted here.
                         e.Handled = true;
-                        break;
                     }
                 }
             };
@@ -184,6 +193,10 @@ namespace BraillePrinterApp.Helpers
             if (editor?.Document == null)
                 return false;
 
+            // A selection is replaced by the typed character, as the editor itself does.
+            if (!editor.TextArea.Selection.IsEmpty)
+                editor.TextArea.Selection.ReplaceSelectionWithText(string.Empty);
+
             int caretOffset = editor.CaretOffset;
             var currentLine = editor.Document.GetLineByOffset(caretOffset);
             int currentColumn = caretOffset - currentLine.Offset;
@@ -200,7 +213,7 @@ namespace BraillePrinterApp.Helpers
 
             // Always insert the character first, then handle wrapping
             // This prevents the line from growing beyond the limit
-            if (!hardWrap && currentColumn >= limit && c != ' ')
+            if (!hardWrap && currentLine.Length >= limit && c != ' ')
             {
                 // For soft wrapping: if we're at limit and not space, block input
                 return true;
@@ -426,14 +439,15 @@ namespace BraillePrinterApp.Helpers
                     string firstPart = textToWrap.Substring(0, breakAt);
                     string remainder = textToWrap.Substring(breakAt + 1);
 
-                    // Insert the first part in the next line
-                    editor.Document.Insert(nextLine.Offset, firstPart + " ");
+                    // The first part goes on a line of its own before the next line, so the
+                    // remainder can follow it and the words keep their order
+                    editor.Document.Insert(nextLine.Offset, firstPart + Environment.NewLine);
 
                     // Recursively try to wrap the remainder
                     if (!string.IsNullOrEmpty(remainder))
                     {
-                        // The remainder cascades down through later lines the same way, creating a
-                        // new line only where it cannot fit.
+                        // The remainder goes to the start of the old next line if it fits there,
+                        // else onto a new line right after the first part.
                         if (!TryMergeToNextLine(editor, currentLineNumber + 1, remainder, limit))
                         {
                             // If can't merge further, create new line after the next line
@@ -484,6 +498,8 @@ namespace BraillePrinterApp.Helpers
                 // The caret keeps its offset, clamped to the new length; it is not mapped through
                 // the inserted breaks.
                 editor.CaretOffset = Math.Min(caretOffset, editor.Document.TextLength);
+                // The wrapped text is written back to the bound property as well.
+                editor.SetValue(BoundTextProperty, wrappedText, BindingPriority.LocalValue);
                 SetIsProcessingTextChange(editor, false);
             }
         }
@@ -542,10 +558,11 @@ namespace BraillePrinterApp.Helpers
             // Use the helper's character input logic
             if (limit > 0)
             {
-                // The flag keeps the TextChanged handler from syncing BoundText during this
-                // insert.
+                // The flag keeps the TextChanged handler from syncing BoundText at each step of
+                // this insert and its wrapping; the result is synced once at the end.
                 SetIsProcessingTextChange(editor, true);
                 HandleCharacterInput(editor, c, limit, hardWrap);
+                editor.SetValue(BoundTextProperty, editor.Text, BindingPriority.LocalValue);
                 SetIsProcessingTextChange(editor, false);
             }
             else

@@ -134,6 +134,17 @@ namespace BraillePrinterApp.Helpers
                 editor.TextChanged += EditorOnTextChanged;
             });
 
+            // A bound value equal to the default raises no change above, so the handler is also
+            // attached when an editor that uses the property is loaded.
+            Control.LoadedEvent.AddClassHandler<TextEditor>((editor, _) =>
+            {
+                if (editor.IsSet(BoundTextProperty))
+                {
+                    editor.TextChanged -= EditorOnTextChanged;
+                    editor.TextChanged += EditorOnTextChanged;
+                }
+            });
+
             EnableAccessibilityProperty.Changed.AddClassHandler<TextEditor>((editor, e) =>
             {
                 // Turning the flag off does not undo the settings applied earlier.

@@ -34,7 +34,7 @@ namespace BraillePrinterApp.Views
                 new AbbreviationItem { Code = "Ctrl+V", Meaning = "Paste" },
                 new AbbreviationItem { Code = "Shift+Delete", Meaning = "Clear" },
                 new AbbreviationItem { Code = "Ctrl+A", Meaning = "SelectAll" },
-                new AbbreviationItem { Code = "F5", Meaning = "ChangeCase" },
+                new AbbreviationItem { Code = "Shift+F3", Meaning = "ChangeCase" },
                 new AbbreviationItem { Code = "Ctrl+F", Meaning = "Find" },
                 new AbbreviationItem { Code = "F6", Meaning = "Replace" },
                 new AbbreviationItem { Code = "Ctrl+U", Meaning = "BrailleOutput" },

@@ -87,7 +87,8 @@ namespace BraillePrinterApp.Views
             // survives, including when no match is found.
             _editor.TextArea.TextView.LineTransformers.Clear();
 
-            var foundIndex = textContent.IndexOf(searchText, _currentIndex, comparison);
+            // The text may have shrunk since the last match, so the start is kept inside it.
+            var foundIndex = textContent.IndexOf(searchText, Math.Min(_currentIndex, textContent.Length), comparison);
             if (foundIndex == -1)
             {
                 // If nothing is found after the current position, the search wraps to the start. A

@@ -142,7 +142,7 @@ namespace BraillePrinterApp.Views
             toolbar.Items.Add(CreateToolbarItem("🆕", "NewFile", OnNewFile, "Ctrl+N", false));
             toolbar.Items.Add(CreateToolbarItem("📂", "OpenFile", OnOpenFile, "Ctrl+O", false));
             toolbar.Items.Add(CreateToolbarItem("📝", "SelectAll", OnSelectAll, "Ctrl+A", true));
-            toolbar.Items.Add(CreateToolbarItem("💾", "SaveAsTxt", OnSaveTxtFile, "Ctrl+S", true));
+            toolbar.Items.Add(CreateToolbarItem("💾", "SaveAsTxt", OnSaveTxtFile, "Ctrl+Shift+S", true));
             toolbar.Items.Add(CreateToolbarItem("📤", "ExportAsBrf", OnExportBrf, null, true));
 
             var previewItem = new MenuItem();

@@ -183,9 +183,9 @@ namespace BraillePrinterApp.Views
                 return;
             }
 
-            // Key repeat sends further KeyDown events for a key that is held. The currentlyPressed
-            // check ignores these repeats, and any that reach here fall through unhandled.
-            if (keyToDot.ContainsKey(e.Key) && !currentlyPressed.Contains(e.Key))
+            // Key repeat sends further KeyDown events for a key that is held. They are handled
+            // too, and adding a key that is already in the sets changes nothing.
+            if (keyToDot.ContainsKey(e.Key))
             {
                 currentlyPressed.Add(e.Key);
                 chordKeys.Add(e.Key); // Track for chord handling
@@ -268,10 +268,13 @@ namespace BraillePrinterApp.Views
 
         private void HandleBackspace()
         {
-            // Backspace only shortens the view-model text by its last character and does not take
-            // the caret position into account. An empty string is left unchanged.
-            if (!string.IsNullOrEmpty(_viewModel.BrailleInput))
-                _viewModel.BrailleInput = _viewModel.BrailleInput[..^1];
+            // Backspace removes the character before the caret in the editor, and the view model
+            // is synced from the editor as after an insert. At the start nothing is removed.
+            if (BrailleOutputTextBlock.CaretOffset > 0)
+            {
+                BrailleOutputTextBlock.Document.Remove(BrailleOutputTextBlock.CaretOffset - 1, 1);
+                _viewModel.BrailleInput = BrailleOutputTextBlock.Text;
+            }
         }
 
         private void BrailleOutputTextBlock_PointerPressed(object? sender, PointerEventArgs e)

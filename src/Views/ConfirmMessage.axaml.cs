@@ -18,8 +18,9 @@ public partial class ConfirmMessage : Window
 
     public Task<bool> ShowDialogAsync(Window owner)
     {
-        // The task ShowDialog returns is discarded; the awaited result comes only from the two
-        // button handlers.
+        // The task ShowDialog returns is discarded; the awaited result comes from the two button
+        // handlers, and closing the window any other way yields false.
+        Closed += (s, args) => _tcs.TrySetResult(false);
         ShowDialog(owner);
         return _tcs.Task;
     }

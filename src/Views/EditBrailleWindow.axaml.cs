@@ -71,10 +71,10 @@ namespace BraillePrinterApp.Views
             }
 
             // Braille dot key mapping
-            if (keyToDot.ContainsKey(e.Key) && !currentlyPressed.Contains(e.Key))
+            if (keyToDot.ContainsKey(e.Key))
             {
-                // A held key's auto-repeat KeyDown is not added again, because it is already in
-                // currentlyPressed.
+                // A held key's auto-repeat KeyDown is handled too; adding a key already in the
+                // sets changes nothing.
                 currentlyPressed.Add(e.Key);
                 chordKeys.Add(e.Key);
                 e.Handled = true;
@@ -146,11 +146,11 @@ namespace BraillePrinterApp.Views
 
         private void HandleBackspace()
         {
-            // On empty text [..^1] would throw, so the whole step is skipped.
-            if (!string.IsNullOrEmpty(_viewModel.BrailleOutputEdit))
+            // The character before the caret is removed; at the start nothing is removed.
+            if (BrailleOutputEditBlock.CaretOffset > 0)
             {
-                _viewModel.BrailleOutputEdit =
-                    _viewModel.BrailleOutputEdit[..^1];
+                BrailleOutputEditBlock.Document.Remove(BrailleOutputEditBlock.CaretOffset - 1, 1);
+                _viewModel.BrailleOutputEdit = BrailleOutputEditBlock.Text;
             }
         }
 

@@ -87,7 +87,7 @@ public partial class TextToBrailleWindow : Window
         editMenu.Items.Add(CreateMenuItem(loc, "Paste", OnPaste, "Ctrl+V"));
         editMenu.Items.Add(CreateMenuItem(loc, "Clear", OnClear, "Shift+Delete"));
         editMenu.Items.Add(new Separator());
-        editMenu.Items.Add(CreateMenuItem(loc, "ChangeCase", OnChangeCase, "F5"));
+        editMenu.Items.Add(CreateMenuItem(loc, "ChangeCase", OnChangeCase, "Shift+F3"));
         editMenu.Items.Add(new Separator());
         editMenu.Items.Add(CreateMenuItem(loc, "Find", OnFind, "Ctrl+F"));
         editMenu.Items.Add(CreateMenuItem(loc, "Replace", OnReplace, "F6"));

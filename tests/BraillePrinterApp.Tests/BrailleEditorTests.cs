@@ -19,9 +19,19 @@ public class BrailleEditorTests
     private static TextEditor Pane(Window window, string name) => window.FindControl<TextEditor>(name)!;
 
     /// <summary>
+    /// A held key's auto-repeat: one more key-down, which the editor must take as handled.
+    /// </summary>
+    internal static void Repeat(TextEditor editor, Key key)
+    {
+        var repeat = new KeyEventArgs { RoutedEvent = InputElement.KeyDownEvent, Key = key };
+        editor.TextArea.RaiseEvent(repeat);
+        Assert.True(repeat.Handled);
+    }
+
+    /// <summary>
     /// Presses the keys together and releases them, as a brailler's chord.
     /// </summary>
-    private static void Chord(Window window, params PhysicalKey[] keys)
+    internal static void Chord(Window window, params PhysicalKey[] keys)
     {
         foreach (var key in keys)
             window.KeyPressQwerty(key, RawInputModifiers.None);
@@ -34,9 +44,19 @@ public class BrailleEditorTests
     {
         var window = await OpenBrailleEditor();
         var braille = Pane(window, "BrailleOutputTextBlock");
+        var vm = (BrailleToTextViewModel)window.DataContext!;
         braille.TextArea.Focus();
 
-        Chord(window, PhysicalKey.F, PhysicalKey.D);
+        // The editor's own line break reaches the document before any chord is typed.
+        Chord(window, PhysicalKey.Enter);
+        Assert.Equal(Environment.NewLine, vm.BrailleInput);
+        Chord(window, PhysicalKey.Backspace);
+
+        // Dot 1 is held, with its auto-repeat, while dot 2 is typed.
+        window.KeyPressQwerty(PhysicalKey.F, RawInputModifiers.None);
+        Repeat(braille, Key.F);
+        Chord(window, PhysicalKey.D);
+        window.KeyReleaseQwerty(PhysicalKey.F, RawInputModifiers.None);
         Assert.Equal("⠃", braille.Text);
         Chord(window, PhysicalKey.F);
         Chord(window, PhysicalKey.Space);
@@ -64,12 +84,16 @@ public class BrailleEditorTests
         var highlighted = new List<int>();
         for (int i = 0; i < 4; i++)
         {
+            // The last search runs in a text shortened to end before the last match.
+            if (i == 3)
+                ((BrailleToTextViewModel)window.DataContext!).BrailleInput = "⠃⠁";
             ScreenTests.ClickButton(find, "FindNext");
             Assert.Single(braille.TextArea.TextView.LineTransformers.OfType<SearchResultHighlighter>());
             highlighted.Add(braille.CaretOffset);
         }
         Assert.Equal(new[] { 1, 4, 7, 1 }, highlighted);
         find.Close();
+        ((BrailleToTextViewModel)window.DataContext!).BrailleInput = "⠃⠁ ⠙⠁ ⠓⠁";
 
         var replace = await ScreenTests.Click<BrailleReplaceWindow>(window, "Replace");
         replace.FindControl<TextBox>("SearchTextBox")!.Focus();
@@ -107,7 +131,10 @@ public class BrailleEditorTests
 
         await TestApp.WaitFor(() => Pane(window, "TextOutputTextBlock").Text.StartsWith("ba da\nha"));
         ScreenTests.Opened.Clear();
-        ScreenTests.MenuEntry(window, "SaveAsTxt").RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+        // Saved through the shortcut that the toolbar's save entry shows.
+        var shown = window.GetLogicalDescendants().OfType<MenuItem>().Last(m => m.Header is Panel caption
+            && caption.Children.OfType<TextBlock>().Last().Text == LocalizedStrings.Get("SaveAsTxt")).InputGesture!;
+        ScreenTests.Press(window, shown);
         await ScreenTests.Pick(Path.Combine(folder, "saved.txt"));
         await TestApp.WaitFor(() => File.Exists(Path.Combine(folder, "saved.txt")));
         Assert.Equal(Pane(window, "TextOutputTextBlock").Text, File.ReadAllText(Path.Combine(folder, "saved.txt")));

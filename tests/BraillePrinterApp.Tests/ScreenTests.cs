@@ -1,6 +1,8 @@
 using Avalonia.Controls;
 using Avalonia.Dialogs.Internal;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using BraillePrinterApp.Services.Locale;
@@ -46,6 +48,12 @@ public class ScreenTests
         await TestApp.WaitFor(() => Opened.OfType<T>().Any());
         return Opened.OfType<T>().Last();
     }
+
+    /// <summary>
+    /// Presses the shortcut as a user does on the keyboard.
+    /// </summary>
+    internal static void Press(Window window, KeyGesture gesture) =>
+        window.KeyPressQwerty(Enum.Parse<PhysicalKey>(gesture.Key.ToString()), (RawInputModifiers)gesture.KeyModifiers);
 
     internal static void ClickButton(Window window, string key) =>
         window.GetLogicalDescendants().OfType<Button>().First(b => Equals(b.Content, LocalizedStrings.Get(key)))

@@ -1,5 +1,7 @@
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Interactivity;
 using AvaloniaEdit;
 using DocumentFormat.OpenXml;
@@ -64,6 +66,12 @@ public class TextEditorTests
             seen.Add(input.Text);
         }
         Assert.Equal(new[] { "Hello World", "HELLO WORLD", "hello world" }, seen);
+
+        // The shortcut that the entry shows changes the case too, and no other entry shares it.
+        var shown = ScreenTests.MenuEntry(window, "ChangeCase").InputGesture!;
+        Assert.NotEqual(ScreenTests.MenuEntry(window, "CheckForUpdates").InputGesture, shown);
+        ScreenTests.Press(window, shown);
+        Assert.Equal("Hello World", input.Text);
         window.Close();
     }
 
@@ -191,10 +199,22 @@ public class TextEditorTests
         var edit = (EditBrailleViewModel)dialog.DataContext!;
         Assert.Equal(40, edit.CharPerLine);
         edit.BrailleOutputEdit = "⠁⠃⠉";
+        var braille = dialog.FindControl<TextEditor>("BrailleOutputEditBlock")!;
+        braille.TextArea.Focus();
+
+        // A chord replaces the selected cell, and a held dot key's auto-repeat types nothing.
+        braille.Select(1, 1);
+        dialog.KeyPressQwerty(PhysicalKey.F, RawInputModifiers.None);
+        BrailleEditorTests.Repeat(braille, Key.F);
+        BrailleEditorTests.Chord(dialog, PhysicalKey.S);
+        dialog.KeyReleaseQwerty(PhysicalKey.F, RawInputModifiers.None);
+        // Cells that arrive together are all typed.
+        braille.CaretOffset = 3;
+        braille.TextArea.RaiseEvent(new TextInputEventArgs { RoutedEvent = InputElement.TextInputEvent, Text = "⠙⠑" });
         ScreenTests.ClickButton(dialog, "Preview");
 
-        await TestApp.WaitFor(() => vm.InputText == "abc");
-        Assert.Equal("⠁⠃⠉", vm.BrailleOutput);
+        await TestApp.WaitFor(() => vm.InputText == "akcde");
+        Assert.Equal("⠁⠅⠉⠙⠑", vm.BrailleOutput);
         window.Close();
     }
 

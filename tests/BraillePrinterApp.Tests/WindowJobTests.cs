@@ -56,6 +56,13 @@ public class WindowJobTests
         Assert.Equal("Arabic", SettingsService.Load().Language);
         ScreenTests.ClickButton(confirm, "No");
 
+        // A question closed by its window, not by a button, is answered no.
+        var question = new ConfirmMessage("OpenFilesAlert", "ConfirmMessage");
+        var answer = question.ShowDialogAsync(window);
+        question.Close();
+        await TestApp.WaitFor(() => answer.IsCompleted);
+        Assert.False(answer.Result);
+
         settings.SelectedLanguage = settings.AppSettings.Language = "System";
         SettingsService.Save(settings.AppSettings);
         dialog.Close();
