@@ -33,6 +33,8 @@ public static class LocalizedStrings
                 _currentCulture = new System.Globalization.CultureInfo("en");
                 break;
             default:
+                // An earlier choice set the default below; clearing it reads the system language again.
+                System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = null;
                 _currentCulture = System.Globalization.CultureInfo.CurrentUICulture; // "System"
                 break;
         }

@@ -47,7 +47,7 @@ namespace BraillePrinterApp.Services
             var printers = new List<string>();
             try
             {
-                var process = new Process
+                using var process = new Process
                 {
                     StartInfo = new ProcessStartInfo
                     {

@@ -228,12 +228,14 @@ public partial class BrailleToTextViewModel : ObservableObject
     }
 
     /// <summary>
-    /// Blank or whitespace input clears the output at once instead of waiting out the debounce.
+    /// Blank or whitespace input clears the output at once instead of waiting out the debounce,
+    /// and drops the translation still waiting.
     /// </summary>
     partial void OnBrailleInputChanged(string value)
     {
         if (string.IsNullOrWhiteSpace(value))
         {
+            _ = _translator.ProcessAsync(() => Task.CompletedTask);
             OutputText = string.Empty;
             return;
         }

@@ -84,13 +84,14 @@ public class EmbosserModelSelectionViewModel : INotifyPropertyChanged
         get => _selectedEmbosser;
         set
         {
+            var previous = _selectedEmbosser;
             if (SetProperty(ref _selectedEmbosser, value))
             {
                 // Update the name based on the new selection
                 if (value != null)
                 {
                     // Only set default name if user hasn't modified it
-                    if (string.IsNullOrWhiteSpace(EmbosserProfileName))
+                    if (string.IsNullOrWhiteSpace(EmbosserProfileName) || EmbosserProfileName == previous?.Name)
                     {
                         EmbosserProfileName = value.Name;
                     }

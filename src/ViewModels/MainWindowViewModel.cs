@@ -48,9 +48,9 @@ public class MainWindowViewModel : ObservableObject
         {
             if (e.PropertyName == nameof(SetupEmbosserViewModel.SelectedProfile))
             {
-                // Reading back the same object hits the equality check in the setter, so the
-                // change event is not raised here.
-                SelectedEmbosserProfile = _setupEmbosser.SelectedProfile;
+                // The setup already holds the new profile, so the setter's equality check would
+                // skip the event; it is raised here directly.
+                OnPropertyChanged(nameof(SelectedEmbosserProfile));
             }
         };
     }

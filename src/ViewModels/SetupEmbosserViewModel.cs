@@ -172,6 +172,10 @@ namespace BraillePrinterApp.ViewModels
                 catch (Exception ex)
                 {
                     System.Console.WriteLine($"Error removing profile: {ex.Message}");
+                    // The database rolled back, so the tracked removal is discarded and the list
+                    // read again, or a later save would finish it.
+                    _db.ChangeTracker.Clear();
+                    await LoadEmbosserProfilesAsync();
                 }
             }
         }

@@ -13,6 +13,14 @@ namespace BraillePrinterApp.Tests
 
             LocalizedStrings.SetCulture("Arabic");
             Assert.Equal("موافق", LocalizedStrings.Get("OkButton"));
+
+            // The system language is the same whichever language was chosen before it.
+            LocalizedStrings.SetCulture("English");
+            LocalizedStrings.SetCulture("System");
+            var system = LocalizedStrings.Get("OkButton");
+            LocalizedStrings.SetCulture("Arabic");
+            LocalizedStrings.SetCulture("System");
+            Assert.Equal(system, LocalizedStrings.Get("OkButton"));
         }
 
         [Fact]

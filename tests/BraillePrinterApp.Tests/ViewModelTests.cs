@@ -1,6 +1,8 @@
 using Avalonia.Headless.XUnit;
 using BraillePrinterApp.Data;
+using BraillePrinterApp.Models;
 using BraillePrinterApp.ViewModels;
+using Microsoft.EntityFrameworkCore;
 
 namespace BraillePrinterApp.Tests;
 
@@ -42,6 +44,42 @@ public class ViewModelTests
         vm.BrailleInput = "⠓⠑⠇⠇⠕";
 
         await TestApp.WaitFor(() => vm.OutputText == "hello");
+
+        // Braille cleared before its translation was due leaves the text empty.
+        vm.BrailleInput = "⠓⠊";
+        vm.BrailleInput = "";
+        await Task.Delay(700);
+        Assert.Equal("", vm.OutputText);
+    }
+
+    [AvaloniaFact]
+    public async Task EmbosserSetupSelectionReachesMainWindowAndFailedRemovalKeepsProfile()
+    {
+        var options = TestApp.NewDatabase();
+        var db = new AppDbContext(options);
+        db.EmbosserProfiles.Add(new EmbosserProfile { Name = "Office", Type = "IndexEverest", OutputOption = OutputType.File, OutputFileName = "out",
+            ProfilePaperLayouts = [new ProfilePaperLayout { PaperSize = "A4", CharsPerLine = 40, LinesPerPage = 28 }] });
+        db.SaveChanges();
+        var setup = new SetupEmbosserViewModel(db);
+        await TestApp.WaitFor(() => setup.AvailableEmbosserProfiles.Count == 1);
+
+        var settings = new SettingsViewModel(new Models.AppSettings());
+        var main = new MainWindowViewModel(English(settings), settings, setup);
+        var changed = new List<string?>();
+        main.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+        setup.SelectedProfile = setup.AvailableEmbosserProfiles[0];
+        Assert.Contains(nameof(main.SelectedEmbosserProfile), changed);
+        Assert.Same(setup.SelectedProfile, main.SelectedEmbosserProfile);
+
+        // The database refuses the removal once; the next save must not finish it.
+        db.Database.ExecuteSqlRaw("CREATE TRIGGER KeepProfile BEFORE DELETE ON EmbosserProfiles BEGIN SELECT RAISE(ABORT, 'kept'); END");
+        await setup.RemoveEmbosserProfileAsync(setup.SelectedProfile.Id);
+        db.Database.ExecuteSqlRaw("DROP TRIGGER KeepProfile");
+        Assert.Single(setup.AvailableEmbosserProfiles);
+        await setup.SaveSelectedProfileAsync();
+
+        using var stored = new AppDbContext(options);
+        Assert.Equal("A4", stored.EmbosserProfiles.Include(p => p.ProfilePaperLayouts).Single().ProfilePaperLayouts.Single().PaperSize);
     }
 
     [Fact]
