@@ -14,6 +14,7 @@ public class TranslationTests
     [InlineData(2, "en", "you and the child were standing in kindness, bigger than this.", "⠽ ⠯ ⠮ ⠡ ⠶ ⠌⠯⠬ ⠔ ⠅⠔⠙⠰⠎⠂ ⠃⠊⠶⠻ ⠹⠁⠝ ⠹⠲", null)]
     [InlineData(2, "en", "The Child and You then", "⠠⠮ ⠠⠡ ⠯ ⠠⠽ ⠮⠝", null)]
     [InlineData(2, "ar", "قد يدرسون في المكان مدّة", "⠄ ⠊⠙⠗⠎⠸ ⠖ ⠉⠍⠛ ⠍⠠⠙⠡", null)]
+    [InlineData(2, "ar", "تونسيون", "⠞⠺⠝⠎⠊⠸", null)]
     public void TextTranslatesToBrailleAndBack(int grade, string language, string text, string braille, string? back)
     {
         var result = grade == 1 ? GradeOne.Translate(text, language) : GradeTwo.Translate(text, language);

@@ -68,7 +68,8 @@ namespace BraillePrinterApp.Services.Translate
                 // The bounds check must come first, or Substring throws near the end of the input.
                 if (index + abbreviation.Length <= input.Length &&
                     input.Substring(index, abbreviation.Length) == abbreviation &&
-                    ShouldApplyAbbreviation(Utils.ExtractWordAroundIndex(input, index), abbreviation))
+                    ShouldApplyAbbreviation(Utils.ExtractWordAroundIndex(input, index), abbreviation,
+                                            Utils.ExtractWordAroundIndex(input.Substring(0, index + 1), index).Length - 1))
                 {
                     string result = ArabicMap2[abbreviation];
 
@@ -95,9 +96,10 @@ namespace BraillePrinterApp.Services.Translate
 
         /// <summary>
         /// Position rules that decide whether a grade 2 key may be used inside the word that
-        /// surrounds it. Keys not named in any list are always allowed.
+        /// surrounds it, the match starting at position in that word. Keys not named in any list
+        /// are always allowed.
         /// </summary>
-        public static bool ShouldApplyAbbreviation(string word, string abbreviation)
+        public static bool ShouldApplyAbbreviation(string word, string abbreviation, int position)
         {
             // Rule: قد, أو, بل, ثم, كل must be standalone words
             string[] standaloneOnly = { "قد", "أو",  "بل", "ثم", "كل" };
@@ -106,9 +108,7 @@ namespace BraillePrinterApp.Services.Translate
 
             // Rule: إلى, عن, مع, لم, حيث, لل cannot appear inside another word
             string[] mustBeStart = { "إلى", "عن", "مع", "لم", "حيث", "لل" };
-            // IndexOf finds only the first occurrence. A word whose first match is at position 0
-            // passes this rule even if the key occurs again later in the word.
-            if (mustBeStart.Contains(abbreviation) && word.IndexOf(abbreviation) > 0)
+            if (mustBeStart.Contains(abbreviation) && position > 0)
                 return false;
 
             // Rule: هو, متى cannot be join with other words
@@ -129,14 +129,14 @@ namespace BraillePrinterApp.Services.Translate
 
             // Rule: ات, ية, ون must appear at the end of a word
             string[] mustBeEnd = { "ات", "ية", "ون" };
-            if (mustBeEnd.Contains(abbreviation) && !word.EndsWith(abbreviation))
+            if (mustBeEnd.Contains(abbreviation) && position + abbreviation.Length != word.Length)
                 return false;
 
             // Rule: ات, ية, ون preceded by ب, ا, ك, ل is not allowed
             string[] notToBeBefore = { "ات", "ية", "ون" };
             if (notToBeBefore.Contains(abbreviation))
             {
-                int abbIndex = word.IndexOf(abbreviation);
+                int abbIndex = position;
                 if (abbIndex > 0)
                 {
                     char charBefore = word[abbIndex - 1];

@@ -34,7 +34,7 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                 if (language == "ar" && UtilsArBr.TryGetArabicLigature(input, index, out var ligature))
                 {
                     result.Append(ligature);
-                    index += 2;
+                    index += 1;
                     continue;
                 }
                 // try math ligature

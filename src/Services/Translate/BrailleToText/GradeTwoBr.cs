@@ -87,7 +87,7 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                     UtilsArBr.TryGetArabicLigature(input, index, out var ligature))
                 {
                     result.Append(ligature);
-                    index += 2;
+                    index += 1;
                     continue;
                 }
 

@@ -22,12 +22,11 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
             out string value)
         {
             value = string.Empty;
-            // Any index before the last one passes this guard. Substring(index, 2) then reads two
-            // cells.
-            if (index + 1 >= input.Length)
+            // The ligature is the one cell ⠧, so any index inside the input passes this guard.
+            if (index >= input.Length)
                 return false;
 
-            if (input.Substring(index, 2) == "⠧")
+            if (input[index] == '⠧')
             {
                 if (index == 0 || char.IsWhiteSpace(input[index - 1]))
                 {
@@ -55,7 +54,8 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                 {
                     // Case 1: NO ⠤ prefix - direct match
                     if (input.Substring(index, abbr.Length) == abbr &&
-                        ShouldApplyAbbreviation(UtilsBr.ExtractWordAroundIndex(input, index), abbr))
+                        ShouldApplyAbbreviation(UtilsBr.ExtractWordAroundIndex(input, index), abbr,
+                                                UtilsBr.ExtractWordAroundIndex(input.Substring(0, index + 1), index).Length - 1))
                     {
                         var mapped = ArabicMapBr2[abbr];
                         
@@ -74,9 +74,10 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                         return true;
                     }
 
-                    // Case 2: WITH ⠤ prefix - check for ⠤ + abbreviation
+                    // Case 2: WITH ⠤ prefix - check for ⠤ + abbreviation; the rules get the key's place, after the ⠤
                     if (index + abbr.Length + 1 <= input.Length && input.Substring(index, abbr.Length + 1) == "⠤" + abbr
-                        && ShouldApplyAbbreviation(UtilsBr.ExtractWordAroundIndex(input, index), abbr))
+                        && ShouldApplyAbbreviation(UtilsBr.ExtractWordAroundIndex(input, index), abbr,
+                                                   UtilsBr.ExtractWordAroundIndex(input.Substring(0, index + 1), index).Length))
                     {
                         var mapped = ArabicMapBr2[abbr];
                         value = mapped; // Don't remove the ⠤, use mapping as-is
@@ -92,9 +93,9 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
         /// <summary>
         /// Mirrors the text-side rules, using single cells in place of letters. Several of these
         /// cells are also punctuation cells in UtilsBr, which affects how word boundaries are
-        /// found.
+        /// found. position is where the match starts in word.
         /// </summary>
-        public static bool ShouldApplyAbbreviation(string word, string abbreviation)
+        public static bool ShouldApplyAbbreviation(string word, string abbreviation, int position)
         {
             // Rule: أو, بل, قد must be standalone words
             string[] standaloneOnly = { "⠄", "⠁", "⠃", "⠹", "⠜" };
@@ -103,7 +104,7 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
 
             // Rule: إلى, عن, مع, لم, حيث, لل cannot appear inside with other words
             string[] mustBeStart = { "⠢", "⠔", "⠆", "⠑", "⠥", "⠒" };
-            if (mustBeStart.Contains(abbreviation) && word.IndexOf(abbreviation) > 0)
+            if (mustBeStart.Contains(abbreviation) && position > 0)
                 return false;
 
             // Rule: هو, متى cannot be join with other words
@@ -123,14 +124,14 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
 
             // Rule: ات, ية, ون must appear at the end of a word
             string[] mustBeEnd = { "⠨", "⠘", "⠸" };
-            if (mustBeEnd.Contains(abbreviation) && !word.EndsWith(abbreviation))
+            if (mustBeEnd.Contains(abbreviation) && position + abbreviation.Length != word.Length)
                 return false;
 
             // Rule: ات, ية, ون preceded by ب, ا, ك, ل is not allowed
             string[] notToBeBefore = { "⠨", "⠘", "⠸" };
             if (notToBeBefore.Contains(abbreviation))
             {
-                int abbIndex = word.IndexOf(abbreviation);
+                int abbIndex = position;
                 if (abbIndex > 0)
                 {
                     char charBefore = word[abbIndex - 1]; // Grade 1 Braille characters
