@@ -199,7 +199,6 @@ namespace BraillePrinterApp.Helpers
 
             int caretOffset = editor.CaretOffset;
             var currentLine = editor.Document.GetLineByOffset(caretOffset);
-            int currentColumn = caretOffset - currentLine.Offset;
 
             // Handle Newline
             if (c == '\n' || c == '\r')

@@ -76,7 +76,8 @@ public class BrailleEditorTests
     {
         var window = await OpenBrailleEditor();
         var braille = Pane(window, "BrailleOutputTextBlock");
-        ((BrailleToTextViewModel)window.DataContext!).BrailleInput = "⠃⠁ ⠙⠁ ⠓⠁";
+        var vm = (BrailleToTextViewModel)window.DataContext!;
+        vm.BrailleInput = "⠃⠁ ⠙⠁ ⠓⠁";
 
         var find = await ScreenTests.Click<BrailleFindWindow>(window, "Find");
         find.FindControl<TextBox>("SearchTextBox")!.Focus();
@@ -86,14 +87,14 @@ public class BrailleEditorTests
         {
             // The last search runs in a text shortened to end before the last match.
             if (i == 3)
-                ((BrailleToTextViewModel)window.DataContext!).BrailleInput = "⠃⠁";
+                vm.BrailleInput = "⠃⠁";
             ScreenTests.ClickButton(find, "FindNext");
             Assert.Single(braille.TextArea.TextView.LineTransformers.OfType<SearchResultHighlighter>());
             highlighted.Add(braille.CaretOffset);
         }
         Assert.Equal(new[] { 1, 4, 7, 1 }, highlighted);
         find.Close();
-        ((BrailleToTextViewModel)window.DataContext!).BrailleInput = "⠃⠁ ⠙⠁ ⠓⠁";
+        vm.BrailleInput = "⠃⠁ ⠙⠁ ⠓⠁";
 
         var replace = await ScreenTests.Click<BrailleReplaceWindow>(window, "Replace");
         replace.FindControl<TextBox>("SearchTextBox")!.Focus();
