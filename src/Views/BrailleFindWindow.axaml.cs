@@ -14,7 +14,7 @@ namespace BraillePrinterApp.Views
         private string? _lastSearchText;
         private int _currentIndex = 0;
         private readonly AvaloniaEdit.TextEditor _editor;
-        private bool _suppressCaretRestore = false;
+        private bool _caretRestorePending = false;
 
         public BrailleFindWindow() { InitializeComponent(); }
 
@@ -146,7 +146,7 @@ namespace BraillePrinterApp.Views
         /// </summary>
         /// <param name="sender">Event sender</param>
         /// <param name="e">Keyboard event arguments</param>
-        private void BrailleOutputTextBlock_KeyDown(object? sender, KeyEventArgs e)
+        private void SearchTextBox_KeyDown(object? sender, KeyEventArgs e)
         {
             // Tab is left unhandled so keyboard focus can move to the buttons.
             if (e.Key == Key.Tab)
@@ -193,7 +193,7 @@ namespace BraillePrinterApp.Views
         /// </summary>
         /// <param name="sender">Event sender</param>
         /// <param name="e">Keyboard event arguments</param>
-        private void BrailleOutputTextBlock_KeyUp(object? sender, KeyEventArgs e)
+        private void SearchTextBox_KeyUp(object? sender, KeyEventArgs e)
         {
             if (e.Key == Key.Tab)
             {
@@ -253,7 +253,7 @@ namespace BraillePrinterApp.Views
 
                 if (caret >= 0 && caret <= currentText.Length)
                 {
-                    _suppressCaretRestore = true;
+                    _caretRestorePending = true;
                     // The caret goes one past the inserted character, so consecutive cells are
                     // typed left to right.
                     _lastCaretIndex = caret + 1;
@@ -263,10 +263,10 @@ namespace BraillePrinterApp.Views
                     // directly, so the move happens after the Text assignment has been processed.
                     Avalonia.Threading.Dispatcher.UIThread.Post(() =>
                     {
-                        if (_suppressCaretRestore && SearchTextBox != null)
+                        if (_caretRestorePending && SearchTextBox != null)
                         {
                             SearchTextBox.CaretIndex = _lastCaretIndex;
-                            _suppressCaretRestore = false;
+                            _caretRestorePending = false;
                         }
                     }, Avalonia.Threading.DispatcherPriority.Input);
                 }
@@ -287,15 +287,15 @@ namespace BraillePrinterApp.Views
                 if (caret > 0 && caret <= currentText.Length)
                 {
                     SearchTextBox.Text = currentText.Remove(caret - 1, 1);
-                    _suppressCaretRestore = true;
+                    _caretRestorePending = true;
                     _lastCaretIndex = caret - 1;
                  
                     Avalonia.Threading.Dispatcher.UIThread.Post(() =>
                     {
-                        if (_suppressCaretRestore && SearchTextBox != null)
+                        if (_caretRestorePending && SearchTextBox != null)
                         {
                             SearchTextBox.CaretIndex = _lastCaretIndex;
-                            _suppressCaretRestore = false;
+                            _caretRestorePending = false;
                         }
                     }, Avalonia.Threading.DispatcherPriority.Input);
                 }

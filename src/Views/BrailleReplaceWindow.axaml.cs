@@ -25,7 +25,7 @@ public partial class BrailleReplaceWindow : Window
     };
     private readonly HashSet<Key> currentlyPressed = new();
     private readonly HashSet<Key> chordKeys = new();
-    private bool _suppressCaretRestore = false;
+    private bool _caretRestorePending = false;
     private int _lastCaretIndex = -1;
 
     public BrailleReplaceWindow() { InitializeComponent(); }
@@ -77,7 +77,7 @@ public partial class BrailleReplaceWindow : Window
     }
 
     // Braille input logic for search and replace fields
-    private void BrailleOutputTextBlock_KeyDown(object? sender, KeyEventArgs e)
+    private void BrailleTextBox_KeyDown(object? sender, KeyEventArgs e)
     {
         // Tab stays unhandled so focus can still move between the fields and buttons.
         if (e.Key == Key.Tab)
@@ -119,7 +119,7 @@ public partial class BrailleReplaceWindow : Window
         }
     }
 
-    private void BrailleOutputTextBlock_KeyUp(object? sender, KeyEventArgs e)
+    private void BrailleTextBox_KeyUp(object? sender, KeyEventArgs e)
     {
         if (e.Key == Key.Tab)
         {
@@ -167,17 +167,17 @@ public partial class BrailleReplaceWindow : Window
             string text = focused.Text ?? "";
             if (caret >= 0 && caret <= text.Length)
             {
-                _suppressCaretRestore = true;
+                _caretRestorePending = true;
                 _lastCaretIndex = caret + 1;
                 focused.Text = text.Insert(caret, c.ToString());
                 // The caret is set in a later dispatcher pass, after the new Text has been
                 // applied.
                 Dispatcher.UIThread.Post(() =>
                 {
-                    if (_suppressCaretRestore && focused != null)
+                    if (_caretRestorePending && focused != null)
                     {
                         focused.CaretIndex = _lastCaretIndex;
-                        _suppressCaretRestore = false;
+                        _caretRestorePending = false;
                     }
                 }, DispatcherPriority.Input);
             }
@@ -195,14 +195,14 @@ public partial class BrailleReplaceWindow : Window
             if (caret > 0 && caret <= text.Length)
             {
                 focused.Text = text.Remove(caret - 1, 1);
-                _suppressCaretRestore = true;
+                _caretRestorePending = true;
                 _lastCaretIndex = caret - 1;
                 Dispatcher.UIThread.Post(() =>
                 {
-                    if (_suppressCaretRestore && focused != null)
+                    if (_caretRestorePending && focused != null)
                     {
                         focused.CaretIndex = _lastCaretIndex;
-                        _suppressCaretRestore = false;
+                        _caretRestorePending = false;
                     }
                 }, DispatcherPriority.Input);
             }

@@ -47,7 +47,7 @@ namespace BraillePrinterApp.Views
 
         }
 
-        private void BrailleOutputTextBlock_KeyDown(object sender, KeyEventArgs e)
+        private void BrailleOutputEditBlock_KeyDown(object sender, KeyEventArgs e)
         {
             // pass Tab through
             if (e.Key == Key.Tab)
@@ -58,13 +58,13 @@ namespace BraillePrinterApp.Views
 
             // Enter is listed but not handled below, so it reaches the editor unhandled and gets
             // the editor's default behaviour.
-            HashSet<Key> FUNCTIONAL_KEYS = new()
+            HashSet<Key> allowedKeys = new()
             {
                 Key.F, Key.D, Key.S, Key.J, Key.K, Key.L,
                 Key.Space, Key.Back, Key.Enter
             };
 
-            if (!FUNCTIONAL_KEYS.Contains(e.Key))
+            if (!allowedKeys.Contains(e.Key))
             {
                 e.Handled = true; // suppress all other Keys
                 return;
@@ -98,7 +98,7 @@ namespace BraillePrinterApp.Views
             }
         }
 
-        private void BrailleOutputTextBlock_KeyUp(object sender, KeyEventArgs e)
+        private void BrailleOutputEditBlock_KeyUp(object sender, KeyEventArgs e)
         {
             if (keyToDot.ContainsKey(e.Key))
             {
@@ -265,10 +265,7 @@ namespace BraillePrinterApp.Views
 
         private void OnPreviewClicked(object? sender, RoutedEventArgs e)
         {
-            var result = _viewModel.OnPreviewClick();
-            // If the result is not a BrailleEditResult, `as` yields null, and the caller sees the
-            // same result as Cancel.
-            Close(result as BrailleEditResult);
+            Close(_viewModel.OnPreviewClick());
         }
 
         

@@ -92,7 +92,7 @@ public partial class SetupEmbosserWindow : Window
         }
     }
 
-    public async void onRemoveClick(object? sender, RoutedEventArgs e)
+    public async void OnRemoveClick(object? sender, RoutedEventArgs e)
     {
         if (EmbosserProfilesListBox.SelectedItem is EmbosserProfile selectedProfile)
         {
