@@ -298,7 +298,7 @@ namespace BraillePrinterApp.Views
 
         /// <summary>
         /// Builds a menu entry whose header follows the current language. A null click gives a
-        /// submenu container; bindEnabled ties the entry to IsEditingEnabled on the data context.
+        /// submenu container; bindEnabled ties the entry to EnabledPath on the data context.
         /// </summary>
         private MenuItem CreateMenuItem(string key, EventHandler<RoutedEventArgs>? click, string? hotKey, bool bindEnabled)
         {

@@ -175,9 +175,9 @@ namespace BraillePrinterApp.Views
             // Only the six dot keys plus Space, Backspace and Enter get through. Every other key
             // is swallowed so the editor never takes ordinary typed letters. Enter is allowed
             // through but not handled here, so the editor's own newline handling applies.
-            var chordKeysLocal = new HashSet<Key> { Key.F, Key.D, Key.S, Key.J, Key.K, Key.L, Key.Space, Key.Back, Key.Enter };
+            var allowedKeys = new HashSet<Key> { Key.F, Key.D, Key.S, Key.J, Key.K, Key.L, Key.Space, Key.Back, Key.Enter };
 
-            if (!chordKeysLocal.Contains(e.Key))
+            if (!allowedKeys.Contains(e.Key))
             {
                 e.Handled = true; // Block other keys
                 return;
@@ -337,7 +337,7 @@ namespace BraillePrinterApp.Views
             var embosser = App.Services.GetRequiredService<SetupEmbosserViewModel>();
             var header = App.Services.GetRequiredService<HeaderViewModel>();
             var footer = App.Services.GetRequiredService<FooterViewModel>();
-            var pages = App.Services.GetRequiredService<PageNumberingViewModel>();
+            var pageNumbering = App.Services.GetRequiredService<PageNumberingViewModel>();
 
             // When a file is opened without a language selection, one is built from the file setup
             // so the new window still has a language and type.
@@ -360,7 +360,7 @@ namespace BraillePrinterApp.Views
                 embosser!,
                 header!,
                 footer!,
-                pages!
+                pageNumbering!
             );
 
             // The file path and name are recorded only for files that were opened, so a later save
@@ -386,7 +386,7 @@ namespace BraillePrinterApp.Views
             var embosser = App.Services.GetRequiredService<SetupEmbosserViewModel>();
             var header = App.Services.GetRequiredService<HeaderViewModel>();
             var footer = App.Services.GetRequiredService<FooterViewModel>();
-            var pages = App.Services.GetRequiredService<PageNumberingViewModel>();
+            var pageNumbering = App.Services.GetRequiredService<PageNumberingViewModel>();
 
             if (languageSelector == null && fileSetup != null)
             {
@@ -405,7 +405,7 @@ namespace BraillePrinterApp.Views
                 embosser!,
                 header!,
                 footer!,
-                pages!
+                pageNumbering!
             );
 
             if (!string.IsNullOrEmpty(filePath))
@@ -527,7 +527,7 @@ namespace BraillePrinterApp.Views
                 isDoubleSided: profile.DuplexMode.GetValueOrDefault(),
                 pageNumberingMode: _viewModel.PageNumberingViewModel.PageNumberingMode,
                 numberOfCopies: numberOfCopies,
-                outputOption: (int)profile.OutputOption!,
+                outputOption: (int)profile.OutputOption,
                 embosserType: profile.Type,
                 startPage: startPage,
                 endPage: endPage,

@@ -172,11 +172,9 @@ namespace BraillePrinterApp.Views
             var fileSetup = await new OpenFileSetupWindow(_viewModel.AppSettingsViewModel).ShowDialog<OpenFileSetupViewModel?>(this);
             if (fileSetup == null) return;
 
-            var selectedExtension = FileService.LastOpenedExtension;
-
             // The comparison is exact and case-sensitive, so only ".brf" goes to the braille
             // editor and everything else is treated as text.
-            if (selectedExtension == ".brf")
+            if (FileService.LastOpenedExtension == ".brf")
             {
                 OpenBrailleToTextWindow(fileSetup: fileSetup, brailleInput: fileResult.Content, filePath: fileResult.FilePath, fileName: fileResult.FileName);
             }
@@ -271,12 +269,12 @@ namespace BraillePrinterApp.Views
 
         private async void OnOpenAppLanguageSelection(object? sender, RoutedEventArgs e)
         {
-            var viewModel = await new AppLanguageWindow(_viewModel.AppSettingsViewModel).ShowDialog<string?>(this);
+            var selectedLanguage = await new AppLanguageWindow(_viewModel.AppSettingsViewModel).ShowDialog<string?>(this);
 
             // A null or empty result leaves the current language unchanged.
-            if (_viewModel != null && !string.IsNullOrEmpty(viewModel))
+            if (_viewModel != null && !string.IsNullOrEmpty(selectedLanguage))
             {
-                _viewModel.LanguageSelector.SelectedLanguage = viewModel;
+                _viewModel.LanguageSelector.SelectedLanguage = selectedLanguage;
             }
             else
             {
@@ -329,8 +327,7 @@ namespace BraillePrinterApp.Views
 
                 if (result)
                 {
-                    bool closed = await CloseAllChildWindowsAsync();
-                    if (closed)
+                    if (await CloseAllChildWindowsAsync())
                     {
                         Environment.Exit(0);
                     }

@@ -15,13 +15,13 @@ namespace BraillePrinterApp.Views
     {
         private readonly BrailleToTextViewModel _viewModel;
 
-        // ✅ Public parameterless constructor (required by XAML previewer, Avalonia runtime)
+        // Public parameterless constructor (required by XAML previewer, Avalonia runtime)
         public PreviewBrailleToText() : this(App.Services.GetRequiredService<BrailleToTextViewModel>())
         {
             // This forwards to the injected constructor
         }
 
-        // ✅ Your main DI-friendly constructor
+        // The main DI-friendly constructor
         public PreviewBrailleToText(BrailleToTextViewModel viewModel)
         {
             InitializeComponent();
@@ -39,19 +39,19 @@ namespace BraillePrinterApp.Views
             // here, before the copies dialog is opened.
             if (profile?.SelectedProfilePaperLayout == null)
             {
-                var paperLayout = new ErrorMessage("PaperLayoutMessage");
-                await paperLayout.ShowDialog(this);
+                var errorWindow = new ErrorMessage("PaperLayoutMessage");
+                await errorWindow.ShowDialog(this);
                 return;
             }
 
-            var numberOfCopies = new EmbossCopiesWindow();
-            var result = await numberOfCopies.ShowDialog<EmbossCopiesResult?>(this);
+            var embossCopiesWindow = new EmbossCopiesWindow();
+            var result = await embossCopiesWindow.ShowDialog<EmbossCopiesResult?>(this);
 
             // Check if dialog was canceled or 0 copies selected
             if (result == null || result.NumberOfCopies <= 0)
                 return;
 
-            int nbOfCopies = result.NumberOfCopies;
+            int numberOfCopies = result.NumberOfCopies;
             var startPage = result.StartPage;
             var endPage = result.EndPage;
 
@@ -66,7 +66,7 @@ namespace BraillePrinterApp.Views
                 layout,
                 profile.DuplexMode ?? false,
                 _viewModel.PageNumberingViewModel.PageNumberingMode,
-                nbOfCopies,
+                numberOfCopies,
                 (int)profile.OutputOption,
                 profile.Type,
                 startPage,

@@ -512,8 +512,7 @@ namespace BraillePrinterApp.Views
             if (InputEditor == null || string.IsNullOrWhiteSpace(InputEditor.Text))
                 return;
 
-            int selectionLength = InputEditor.SelectionLength;
-            bool hasSelection = selectionLength > 0;
+            bool hasSelection = InputEditor.SelectionLength > 0;
 
             string textToChange = hasSelection
                 ? InputEditor.SelectedText
@@ -602,8 +601,7 @@ namespace BraillePrinterApp.Views
             if (editResult != null)
             {
                 _viewModel.BrailleOutput = editResult.BrailleOutput ?? string.Empty;
-                string textToShow = editResult.TranslatedText ?? string.Empty;
-                _viewModel.InputText = textToShow;
+                _viewModel.InputText = editResult.TranslatedText ?? string.Empty;
             }
         }
 
