@@ -10,9 +10,7 @@ namespace BraillePrinterApp.Services
     {
         public static List<string> GetInstalledPrintersWindows()
         {
-            var printers = new List<string>();
-
-            return printers;
+            return new List<string>();
 
         }
 
@@ -26,7 +24,7 @@ namespace BraillePrinterApp.Services
                 return string.Empty;
 
             // Remove Unicode bidi/invisible characters
-            var sanitized = input
+            return input
                 .Replace("\u200F", "")  // RIGHT-TO-LEFT MARK
                 .Replace("\u200E", "")  // LEFT-TO-RIGHT MARK
                 .Replace("\u202A", "")  // LEFT-TO-RIGHT EMBEDDING
@@ -35,8 +33,6 @@ namespace BraillePrinterApp.Services
                 .Replace("\u202D", "")  // LEFT-TO-RIGHT OVERRIDE
                 .Replace("\u202E", "")  // RIGHT-TO-LEFT OVERRIDE
                 .Trim();
-
-            return sanitized;
         }
 
 

@@ -84,8 +84,7 @@ public static class PrintService
         }
 
 
-        bool success = RawPrinterHelper.SendStringToPrinter(printerName, finalContent, null);
-        if (success)
+        if (RawPrinterHelper.SendStringToPrinter(printerName, finalContent, null))
             await new SuccessMessage("PrintSuccess").ShowDialog(parent);
         else
             await new ErrorMessage("PrintError").ShowDialog(parent);
@@ -130,14 +129,14 @@ public static class PrintService
             string finalContent = driver.GetFinalContent();
 
 
-            if (outputOption == 1)
+            if (outputOption == (int)OutputType.Printer)
             {
                 // Print
                 await PrintFormattedBraille(parent, printerName, finalContent);
 
 
             }
-            else if (outputOption == 2)
+            else if (outputOption == (int)OutputType.File)
             {
                 // Export BRF
                 if (string.IsNullOrWhiteSpace(fileName))

@@ -150,8 +150,7 @@ public partial class BrailleToTextViewModel : ObservableObject
         for (int i = 0; i < text.Length; i += chunkSize)
         {
             var chunk = text.Substring(i, Math.Min(chunkSize, text.Length - i));
-            var translatedChunk = TranslateText(chunk, langCode);
-            result.Append(translatedChunk);
+            result.Append(TranslateText(chunk, langCode));
         }
 
         return result.ToString();

@@ -58,7 +58,7 @@ namespace BraillePrinterApp.ViewModels
             string lang = _languageSelector.SelectedLanguage == "Arabic" ? "ar" : "en";
 
             // Update braille based on grade
-            int grade = _appSettings.AppSettings!.Grade;
+            int grade = _appSettings.AppSettings.Grade;
             // Grades other than 1 or 2 leave the draft text untranslated; null text is translated
             // as empty.
             TempBrailleFooterOutput = grade switch

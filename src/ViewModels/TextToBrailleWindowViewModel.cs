@@ -159,8 +159,7 @@ namespace BraillePrinterApp.ViewModels
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 var chunk = text.Substring(i, Math.Min(chunkSize, text.Length - i));
-                var translatedChunk = TranslateText(chunk, langCode);
-                result.Append(translatedChunk);
+                result.Append(TranslateText(chunk, langCode));
             }
 
             return result.ToString();
