@@ -7,23 +7,23 @@ namespace BraillePrinterApp.ViewModels
 {
     public class BrailleTableViewModel
     {
-        public ObservableCollection<BrailleMapping> ArabicItems { get; }
-        public ObservableCollection<BrailleMapping> ArabicItems2 { get; }
-        public ObservableCollection<BrailleMapping> EnglishItems { get; }
-        public ObservableCollection<BrailleMapping> NumberItems { get; }
-        public ObservableCollection<BrailleSection> EnglishG2Sections { get; }
+        public ObservableCollection<BrailleMapping> ArabicGrade1Entries { get; }
+        public ObservableCollection<BrailleMapping> ArabicGrade2Entries { get; }
+        public ObservableCollection<BrailleMapping> EnglishGrade1Entries { get; }
+        public ObservableCollection<BrailleMapping> NumberEntries { get; }
+        public ObservableCollection<BrailleSection> EnglishGrade2Sections { get; }
 
         public BrailleTableViewModel()
         {
             // Every table is loaded once, here in the constructor, so each new instance reads the
             // map files again.
-            ArabicItems = ToCollection(MapLoader.LoadMap("ar-gr1.json"));
-            ArabicItems2 = ToCollection(MapLoader.LoadMap("ar-gr2.json"));
-            EnglishItems = ToCollection(MapLoader.LoadMap("en-gr1.json"));
-            NumberItems = ToCollection(MapLoader.LoadMap("num.json"));
+            ArabicGrade1Entries = ToCollection(MapLoader.LoadMap("ar-gr1.json"));
+            ArabicGrade2Entries = ToCollection(MapLoader.LoadMap("ar-gr2.json"));
+            EnglishGrade1Entries = ToCollection(MapLoader.LoadMap("en-gr1.json"));
+            NumberEntries = ToCollection(MapLoader.LoadMap("num.json"));
             // The six sections all come from the same file; the list order is the order the
             // sections are shown in.
-            EnglishG2Sections = new ObservableCollection<BrailleSection>
+            EnglishGrade2Sections = new ObservableCollection<BrailleSection>
             {
                 new BrailleSection { Name = "Whole Word",           Items = ToCollection(MapLoader.LoadSection("en-gr2.json", "whole_word")) },
                 new BrailleSection { Name = "Strong Contractions",  Items = ToCollection(MapLoader.LoadSection("en-gr2.json", "strong_contractions")) },

@@ -29,9 +29,9 @@ public class TranslationTests
     {
         var vm = new BrailleTableViewModel();
 
-        Assert.All(new[] { vm.ArabicItems, vm.ArabicItems2, vm.EnglishItems, vm.NumberItems }, Assert.NotEmpty);
-        Assert.Contains(vm.ArabicItems2, m => m.Character == "ون" && m.Braille == "⠸");
-        Assert.Equal(6, vm.EnglishG2Sections.Count);
-        Assert.Contains(vm.EnglishG2Sections[2].Items, m => m.Character == "the" && m.Braille == "⠮");
+        Assert.All(new[] { vm.ArabicGrade1Entries, vm.ArabicGrade2Entries, vm.EnglishGrade1Entries, vm.NumberEntries }, Assert.NotEmpty);
+        Assert.Contains(vm.ArabicGrade2Entries, m => m.Character == "ون" && m.Braille == "⠸");
+        Assert.Equal(6, vm.EnglishGrade2Sections.Count);
+        Assert.Contains(vm.EnglishGrade2Sections[2].Items, m => m.Character == "the" && m.Braille == "⠮");
     }
 }
