@@ -109,8 +109,7 @@ namespace BraillePrinterApp.Services.Translate
 
         public static bool IsStartInWord(string input, int index, int length)
         {
-            bool isPrevConnected = index > 0 && !char.IsWhiteSpace(input[index - 1]) && !IsPunctuation(input[index - 1]);
-            return isPrevConnected;
+            return index > 0 && !char.IsWhiteSpace(input[index - 1]) && !IsPunctuation(input[index - 1]);
         }
 
         public static bool IsMiddleWord(string input, int index, int length)

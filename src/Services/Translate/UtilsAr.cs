@@ -112,8 +112,8 @@ namespace BraillePrinterApp.Services.Translate
                 return false;
 
             // Rule: هو, متى cannot be join with other words
-            string[] JoinOnly = { "هو", "متى" };
-            if (JoinOnly.Contains(abbreviation))
+            string[] cannotJoin = { "هو", "متى" };
+            if (cannotJoin.Contains(abbreviation))
             {
                 if (word.StartsWith(abbreviation) || word.EndsWith(abbreviation))
                 {
@@ -123,8 +123,8 @@ namespace BraillePrinterApp.Services.Translate
             }
 
             // Rule: من, في, ست cannot end another word
-            string[] studAtStartorEnd = { "من", "في", "ست" };
-            if (studAtStartorEnd.Contains(abbreviation) && word.EndsWith(abbreviation) && word != abbreviation)
+            string[] cannotEndWord = { "من", "في", "ست" };
+            if (cannotEndWord.Contains(abbreviation) && word.EndsWith(abbreviation) && word != abbreviation)
                 return false;
 
             // Rule: ات, ية, ون must appear at the end of a word
@@ -136,10 +136,9 @@ namespace BraillePrinterApp.Services.Translate
             string[] notToBeBefore = { "ات", "ية", "ون" };
             if (notToBeBefore.Contains(abbreviation))
             {
-                int abbIndex = position;
-                if (abbIndex > 0)
+                if (position > 0)
                 {
-                    char charBefore = word[abbIndex - 1];
+                    char charBefore = word[position - 1];
                     // Example: in a word where "ات" directly follows ب, the contraction is refused
                     // and the letters are written out one by one.
                     if ("ابكل".Contains(charBefore))
@@ -160,8 +159,7 @@ namespace BraillePrinterApp.Services.Translate
             value = string.Empty;
             if (index + 1 < input.Length && input[index + 1] == '\u0651')  // Shadda
             {
-                var baseChar = input[index];
-                string baseCharStr = baseChar.ToString();
+                string baseCharStr = input[index].ToString();
                 string shaddaMapping = ArabicMap.ContainsKey(('\u0651').ToString()) ? ArabicMap[('\u0651').ToString()] : string.Empty;
                 string baseMapping = ArabicMap.ContainsKey(baseCharStr) ? ArabicMap[baseCharStr] : string.Empty;
                 value = shaddaMapping + baseMapping;

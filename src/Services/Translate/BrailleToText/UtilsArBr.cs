@@ -79,8 +79,7 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                         && ShouldApplyAbbreviation(UtilsBr.ExtractWordAroundIndex(input, index), abbr,
                                                    UtilsBr.ExtractWordAroundIndex(input.Substring(0, index + 1), index).Length))
                     {
-                        var mapped = ArabicMapBr2[abbr];
-                        value = mapped; // Don't remove the ⠤, use mapping as-is
+                        value = ArabicMapBr2[abbr]; // Don't remove the ⠤, use mapping as-is
                         // The consumed length includes the ⠤ cell.
                         length = abbr.Length + 1;
                         return true;
@@ -108,8 +107,8 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                 return false;
 
             // Rule: هو, متى cannot be join with other words
-            string[] JoinOnly = { "⠦", "⠶" };
-            if (JoinOnly.Contains(abbreviation))
+            string[] cannotJoin = { "⠦", "⠶" };
+            if (cannotJoin.Contains(abbreviation))
             {
                 if (word.StartsWith(abbreviation) || word.EndsWith(abbreviation))
                 {
@@ -118,8 +117,8 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
                 }
             }
             // Rule: من, في, ست cannot end another word
-            string[] studAtStartorEnd = { "⠴", "⠖", "⠲" };
-            if (studAtStartorEnd.Contains(abbreviation) && word.EndsWith(abbreviation) && word != abbreviation)
+            string[] cannotEndWord = { "⠴", "⠖", "⠲" };
+            if (cannotEndWord.Contains(abbreviation) && word.EndsWith(abbreviation) && word != abbreviation)
                 return false;
 
             // Rule: ات, ية, ون must appear at the end of a word
@@ -131,10 +130,9 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
             string[] notToBeBefore = { "⠨", "⠘", "⠸" };
             if (notToBeBefore.Contains(abbreviation))
             {
-                int abbIndex = position;
-                if (abbIndex > 0)
+                if (position > 0)
                 {
-                    char charBefore = word[abbIndex - 1]; // Grade 1 Braille characters
+                    char charBefore = word[position - 1]; // Grade 1 Braille characters
 
                     // The cells that may not come before an ending.
                     if ("⠁⠃⠅⠇".Contains(charBefore))

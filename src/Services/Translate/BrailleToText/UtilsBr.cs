@@ -47,16 +47,16 @@ namespace BraillePrinterApp.Services.Translate.BrailleToText
         /// returns index unchanged. Only mappings made of a single digit character are appended, so
         /// the sign alone produces nothing.
         /// </summary>
-        public static int ProcessBrailleNumberSequence(string input, int index, StringBuilder result, Dictionary<string, string> brailleToTextMap)
+        public static int ProcessBrailleNumberSequence(string input, int index, StringBuilder result, Dictionary<string, string> numberMap)
         {
-            if (index < input.Length &&  brailleToTextMap.TryGetValue(input[index].ToString(), out var sign) && sign == "sign")
+            if (index < input.Length &&  numberMap.TryGetValue(input[index].ToString(), out var sign) && sign == "sign")
                 index++;
             else
                 return index;
             
             // For numbers, text to braille map we should use as is.
             while (index < input.Length && 
-                   brailleToTextMap.TryGetValue(input[index].ToString(), out var digit) && 
+                   numberMap.TryGetValue(input[index].ToString(), out var digit) && 
                    digit.Length == 1 && char.IsDigit(digit[0]))
             {
                 result.Append(digit);
