@@ -133,7 +133,7 @@ public partial class TextToBrailleWindow : Window
         toolbar.Items.Add(CreateToolbarItem(loc, "🆕", "NewFile", OnNewFile, "Ctrl+N", null));
         toolbar.Items.Add(CreateToolbarItem(loc, "📂", "OpenFile", OnOpenFile, "Ctrl+O", null));
         toolbar.Items.Add(CreateToolbarItem(loc, "📝", "SelectAll", OnSelectAll, "Ctrl+A", EditorEnabledPath));
-        toolbar.Items.Add(CreateToolbarItem(loc, "💾", "SaveAsTxt", OnSaveTxtFile, "Ctrl+S", EditorEnabledPath));
+        toolbar.Items.Add(CreateToolbarItem(loc, "💾", "SaveAsTxt", OnSaveTxtFile, "Ctrl+Shift+S", EditorEnabledPath));
         toolbar.Items.Add(CreateToolbarItem(loc, "📤", "ExportAsBrf", OnExportBrf, null, EditorEnabledPath));
         toolbar.Items.Add(CreateToolbarItem(loc, "🖨", "Emboss", OnSendToEmbosser, null, EditorEnabledPath));
         toolbar.Items.Add(CreateToolbarItem(loc, "⚙", "BrailleOutput", OnOpenSettings, null, null));

@@ -133,8 +133,7 @@ public class BrailleEditorTests
         await TestApp.WaitFor(() => Pane(window, "TextOutputTextBlock").Text.StartsWith("ba da\nha"));
         ScreenTests.Opened.Clear();
         // Saved through the shortcut that the toolbar's save entry shows.
-        var shown = window.GetLogicalDescendants().OfType<MenuItem>().Last(m => m.Header is Panel caption
-            && caption.Children.OfType<TextBlock>().Last().Text == LocalizedStrings.Get("SaveAsTxt")).InputGesture!;
+        var shown = ScreenTests.MenuEntries(window, "SaveAsTxt").Last().InputGesture!;
         ScreenTests.Press(window, shown);
         await ScreenTests.Pick(Path.Combine(folder, "saved.txt"));
         await TestApp.WaitFor(() => File.Exists(Path.Combine(folder, "saved.txt")));

@@ -34,8 +34,13 @@ public class ScreenTests
     /// <summary>
     /// The menu or toolbar entry whose caption is the key's text.
     /// </summary>
-    internal static MenuItem MenuEntry(Control window, string key) =>
-        window.GetLogicalDescendants().OfType<MenuItem>().First(m => (m.Header is Panel toolbarCaption
+    internal static MenuItem MenuEntry(Control window, string key) => MenuEntries(window, key).First();
+
+    /// <summary>
+    /// The menu and toolbar entries that read the key's text, menu entries first.
+    /// </summary>
+    internal static IEnumerable<MenuItem> MenuEntries(Control window, string key) =>
+        window.GetLogicalDescendants().OfType<MenuItem>().Where(m => (m.Header is Panel toolbarCaption
             ? toolbarCaption.Children.OfType<TextBlock>().LastOrDefault()?.Text : m.Header) as string == LocalizedStrings.Get(key));
 
     /// <summary>

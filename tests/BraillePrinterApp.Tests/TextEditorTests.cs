@@ -139,6 +139,8 @@ public class TextEditorTests
         await TestApp.WaitFor(() => vm.BrailleOutput == "⠙⠑⠁⠗ ⠋⠗⠊⠑⠝⠙");
 
         vm.InputText = "dear friends";
+        // The toolbar's save entry shows the shortcut its menu entry registers.
+        Assert.Single(ScreenTests.MenuEntries(window, "SaveAsTxt").Select(m => m.InputGesture).Distinct());
         ScreenTests.MenuEntry(window, "SaveAsTxt").RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
         await ScreenTests.Pick(Path.Combine(folder, "copy.txt"));
         await TestApp.WaitFor(() => File.Exists(Path.Combine(folder, "copy.txt")) && File.ReadAllText(Path.Combine(folder, "copy.txt")) == "dear friends");
